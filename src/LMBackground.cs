@@ -731,10 +731,8 @@ public class LMBackground : MonoBehaviour
 
 			if( _data.bgDetailData != null  )
 			{
-				// Here the Y scale and Y position run from end to start, not from start to end
-				// like X. Only the final assignment after the loop settles on the end values.
-				_render.transform.localScale = new Vector3( _start_scale_x + ( _end_scale_x - _start_scale_x) * _per, _start_scale_y + ( _end_scale_y - _start_scale_y) * (1.0f - _per) , 1.0f);
-				_render.transform.localPosition = new Vector3( _start_pos_x + (_end_pos_x - _start_pos_x) * _per + _HE, _start_pos_y + ( _end_pos_y - _start_pos_y) * (1.0f - _per) - _VE, _pos_z);
+				_render.transform.localScale = new Vector3( _start_scale_x + ( _end_scale_x - _start_scale_x) * _per, _start_scale_y + ( _end_scale_y - _start_scale_y) * _per , 1.0f);
+				_render.transform.localPosition = new Vector3( _start_pos_x + (_end_pos_x - _start_pos_x) * _per + _HE, _start_pos_y + ( _end_pos_y - _start_pos_y) * _per - _VE, _pos_z);
 				_render.transform.localEulerAngles = new Vector3( 0.0f,0.0f, _end_rotate * (_per) );
 			}
 

@@ -60,14 +60,13 @@ public class LMButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Remaps progress by fadeEffect.option, reading _data rather than the option argument. The
-	/// result can exceed 1: with "over", 0.7 becomes 1.4.
+	/// Remaps progress (0..100) by fadeEffect.option, reading _data rather than the option argument.
+	/// The result can exceed 100: with "over", 50 becomes 100 and 60 becomes 120.
 	/// </summary>
 	public float getOption2Per(float per, string option) {
 		float per2 = per;
 		if (_data.fadeEffect.option == "accel") {
-			// "accel" squares the value over 100, so 0.5 gives 0.0025; input in 0..1 stays near
-			// zero.
+			// "accel" squares the value over 100, so 50 gives 25.
 			per2 = per2 * per2 / 100.0f;
 		}
 		if (_data.fadeEffect.option == "decel") {
@@ -446,7 +445,7 @@ public class LMButton : MonoBehaviour {
 			}
 
 			if (_data.fadeEffect != null) {
-				per = getOption2Per(per, _data.fadeEffect.option);
+				per = getOption2Per(per * 100.0f, _data.fadeEffect.option) / 100.0f;
 				HE = getOption2HE(per, _data.fadeEffect.option) * _lm_scale;
 				VE = getOption2VE(per, _data.fadeEffect.option) * _lm_scale;
 			}
@@ -460,8 +459,8 @@ public class LMButton : MonoBehaviour {
 						s_scale_y + (e_scale_y - s_scale_y) * per,
 						1.0f);
 				_image.transform.localPosition = new Vector3(
-						s_pos_x + (e_pos_x - s_pos_x) * per + VE,
-						s_pos_y + (e_pos_y - s_pos_y) * per - HE,
+						s_pos_x + (e_pos_x - s_pos_x) * per + HE,
+						s_pos_y + (e_pos_y - s_pos_y) * per - VE,
 						pos_z);
 
 				_image.transform.localEulerAngles = new Vector3(0.0f, 0.0f, rotate * (1.0f-per));
@@ -553,7 +552,7 @@ public class LMButton : MonoBehaviour {
 			}
 
 			if (_data.fadeEffect != null) {
-				per = getOption2Per(per, _data.fadeEffect.option);
+				per = getOption2Per(per * 100.0f, _data.fadeEffect.option) / 100.0f;
 				HE = getOption2HE(per, _data.fadeEffect.option) * _lm_scale;
 				VE = getOption2VE(per, _data.fadeEffect.option) * _lm_scale;
 			}
@@ -562,10 +561,10 @@ public class LMButton : MonoBehaviour {
 
 			if (_data.fadeEffect != null) {
 				_image.transform.localScale = new Vector3(s_scale_x + (e_scale_x - s_scale_x) * per,
-						s_scale_y + (e_scale_y - s_scale_y) * (1.0f - per),
+						s_scale_y + (e_scale_y - s_scale_y) * per,
 						1.0f);
-				_image.transform.localPosition = new Vector3(s_pos_x + (e_pos_x - s_pos_x) * per + VE,
-						s_pos_y + (e_pos_y - s_pos_y) * (1.0f - per) - HE,
+				_image.transform.localPosition = new Vector3(s_pos_x + (e_pos_x - s_pos_x) * per + HE,
+						s_pos_y + (e_pos_y - s_pos_y) * per - VE,
 						pos_z);
 				_image.transform.localEulerAngles = new Vector3(0.0f, 0.0f, rotate * per);
 			}

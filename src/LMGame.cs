@@ -1191,9 +1191,7 @@ public class LMGame : MonoBehaviour
             if (_dlc == 2)
             {
                 iPlus = _db.GetVarInt("$DLC2보너스");
-                // The expansion-2 bonus appears only above 1, unlike the other bonuses which
-                // appear above 0.
-                if (iPlus > 1)
+                if (iPlus > 0)
                 {
                     strPlus = strPlus + _db.GetSytemStr("game_77_0") + "<color='#ff0000'>+ " + iPlus.ToString() + "%</color>" + _db.GetSytemStr("game_77_1") + "\n\n";
                 }
@@ -3919,8 +3917,8 @@ public class LMGame : MonoBehaviour
             _Main_Week.fontSize = 16;
         }
 
-        // Opening is disabled from the base game's last day on, whatever the expansion.
-        if (_day >= _base.end)
+        // Opening is disabled from the chapter's last day on.
+        if (_day >= (_dlc == 1 ? _base.enddlc1 : _dlc == 2 ? _base.enddlc2 : _dlc == 3 ? _base.enddlc3 : _base.end))
         {
             _Main_Open.gameObject.SetActive(false);
         }

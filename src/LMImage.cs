@@ -736,7 +736,7 @@ public class LMImage : MonoBehaviour
 			if (_data.fadeEffect != null)
 			{
 				_render.transform.localScale = new Vector3(_s_scale_x + (_e_scale_x - _s_scale_x) * per, _s_scale_y + (_e_scale_y - _s_scale_y) * per, 1f);
-				_render.transform.localPosition = new Vector3(_s_pos_x + (_e_pos_x - _s_pos_x) * per + _VE, _s_pos_y + (_e_pos_y - _s_pos_y) * per - _HE, _pos_z);
+				_render.transform.localPosition = new Vector3(_s_pos_x + (_e_pos_x - _s_pos_x) * per + _HE, _s_pos_y + (_e_pos_y - _s_pos_y) * per - _VE, _pos_z);
 				_render.transform.localEulerAngles = new Vector3(0f, 0f, _rotate * (1f - per));
 			}
 			yield return null;
@@ -868,7 +868,7 @@ public class LMImage : MonoBehaviour
 			if (_data.fadeEffect != null)
 			{
 				_render.transform.localScale = new Vector3(_s_scale_x + (_e_scale_x - _s_scale_x) * per, _s_scale_y + (_e_scale_y - _s_scale_y) * per, 1f);
-				_render.transform.localPosition = new Vector3(_s_pos_x + (_e_pos_x - _s_pos_x) * per + _VE, _s_pos_y + (_e_pos_y - _s_pos_y) * per - _HE, _pos_z);
+				_render.transform.localPosition = new Vector3(_s_pos_x + (_e_pos_x - _s_pos_x) * per + _HE, _s_pos_y + (_e_pos_y - _s_pos_y) * per - _VE, _pos_z);
 				_render.transform.localEulerAngles = new Vector3(0f, 0f, _rotate * per);
 			}
 			yield return null;

@@ -9,8 +9,8 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class LMMessagebox : MonoBehaviour
 {
-  alrolio_SceneMgr _scene = null;
-  alrolio_DataMgr _db = null;
+  tse_SceneMgr _scene = null;
+  tse_DataMgr _db = null;
   public GameObject            _notice        = null;
   public Text              _notice_title      = null;
   public Text              _notice_desc       = null;
@@ -41,10 +41,10 @@ public class LMMessagebox : MonoBehaviour
   /// Must be called before any setMsgText call, because setMsgText uses both _scene and _db without
   /// null checks.
   /// </summary>
-  public void Init( alrolio_SceneMgr scene )
+  public void Init( tse_SceneMgr scene )
   {
     _scene = scene;
-    _db = DontDestroyMonoSingleton<alrolio_GameMgr>.GetInstance.GetDataMgr();
+    _db = DontDestroyMonoSingleton<tse_GameMgr>.GetInstance.GetDataMgr();
   }
   public void setMsgText( int iID )
   {
@@ -71,22 +71,22 @@ public class LMMessagebox : MonoBehaviour
   {
     // While one of these four messages is held, every new call is dropped until reset() clears
     // _id. Taking them out would let a later message overwrite a pending choice.
-    if( _id == (int)alrolio_DataMgr.MessageID.NeedUseKey )  
+    if( _id == (int)tse_DataMgr.MessageID.NeedUseKey )  
     {
       return;
     }
 
-    if( _id == (int)alrolio_DataMgr.MessageID.SelectItem )  
+    if( _id == (int)tse_DataMgr.MessageID.SelectItem )  
     {
       return;
     }
     
-    if( _id == (int)alrolio_DataMgr.MessageID.Photo )  
+    if( _id == (int)tse_DataMgr.MessageID.Photo )  
     {
       return;
     }
 
-    if( _id == (int)alrolio_DataMgr.MessageID.UnMultiWindow )  
+    if( _id == (int)tse_DataMgr.MessageID.UnMultiWindow )  
     {
       return;
     }
@@ -94,50 +94,50 @@ public class LMMessagebox : MonoBehaviour
     _id   = iID;
     _data = iData;
     // Notice is the default layout. Any id not matched below keeps the yes/no notice layout.
-    _type = (int)alrolio_DataMgr.MessageWindowType.Notice;
+    _type = (int)tse_DataMgr.MessageWindowType.Notice;
     
-    if( _id == (int)alrolio_DataMgr.MessageID.GMScene2 ) {    _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
+    if( _id == (int)tse_DataMgr.MessageID.GMScene2 ) {    _type = (int)tse_DataMgr.MessageWindowType.Info;    }
     // Later checks may overwrite the type, so with a repeated id the last matching line wins.
-    if( _id == 9 ) {                                      _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 12 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 13 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.Talk )          {    _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == (int)alrolio_DataMgr.MessageID.SomeOneTalk )   {    _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == 16 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.Quest ) {       _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == (int)alrolio_DataMgr.MessageID.LoveQuest ) {   _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == 19 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 21 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 22 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 23 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 24 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 25 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 26 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 27 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.NeedUseKey ) {  _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.SelectItem ) {  _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.MultiWindow ) { _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == 31 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 32 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.Photo ) {       _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.UnMultiWindow ) { _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.SecretLink ) {  _type = (int)alrolio_DataMgr.MessageWindowType.Info;    }
-    if( _id == 36 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 37 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 9 ) {                                      _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 12 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 13 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.Talk )          {    _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == (int)tse_DataMgr.MessageID.SomeOneTalk )   {    _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == 16 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.Quest ) {       _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == (int)tse_DataMgr.MessageID.LoveQuest ) {   _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == 19 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 21 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 22 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 23 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 24 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 25 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 26 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 27 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.NeedUseKey ) {  _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.SelectItem ) {  _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.MultiWindow ) { _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == 31 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 32 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.Photo ) {       _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.UnMultiWindow ) { _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.SecretLink ) {  _type = (int)tse_DataMgr.MessageWindowType.Info;    }
+    if( _id == 36 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 37 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
 
-    if( _id == (int)alrolio_DataMgr.MessageID.Start ) {       _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == (int)alrolio_DataMgr.MessageID.End ) {         _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 42 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
-    if( _id == 43 ) {                                     _type = (int)alrolio_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.Start ) {       _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == (int)tse_DataMgr.MessageID.End ) {         _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 42 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
+    if( _id == 43 ) {                                     _type = (int)tse_DataMgr.MessageWindowType.Notice2; }
 
     // Start and End play "complete". Every other message plays "notice", including messages later
     // dropped by no layout branch.
-    if( _id == (int)alrolio_DataMgr.MessageID.Start )   _scene._sound.PlayUI( "complete" );
-    else if( _id == (int)alrolio_DataMgr.MessageID.End ) _scene._sound.PlayUI( "complete" );
+    if( _id == (int)tse_DataMgr.MessageID.Start )   _scene._sound.PlayUI( "complete" );
+    else if( _id == (int)tse_DataMgr.MessageID.End ) _scene._sound.PlayUI( "complete" );
     else _scene._sound.PlayUI( "notice" );
     
     // Notice and Notice2 share this layout and differ only in their buttons.
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Notice || _type == (int)alrolio_DataMgr.MessageWindowType.Notice2 )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Notice || _type == (int)tse_DataMgr.MessageWindowType.Notice2 )
     {
       _notice.SetActive( true );
       _info.SetActive( false );
@@ -148,7 +148,7 @@ public class LMMessagebox : MonoBehaviour
       _notice_title.text  = _db.GetReservedString( ( _id * 2 ) - 2 );
       _notice_desc.text   = _db.GetReservedString( ( _id * 2 ) - 1 );
       
-      if( _id == (int)alrolio_DataMgr.MessageID.GMScene2 )
+      if( _id == (int)tse_DataMgr.MessageID.GMScene2 )
       {
         _notice_desc.text   = _db.GetGMScene2Desc( _scene.getScene() );
       }
@@ -180,7 +180,7 @@ public class LMMessagebox : MonoBehaviour
     }
     // Info layouts are chosen per id. An Info id with no branch here would switch no layout and
     // fill no text.
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.GMScene2 )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.GMScene2 )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -206,7 +206,7 @@ public class LMMessagebox : MonoBehaviour
       _info_desc.text = _info_desc.text.Replace( "\\n", "\n"  );
       
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.Talk )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.Talk )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -245,7 +245,7 @@ public class LMMessagebox : MonoBehaviour
         _info_desc.text = _info_desc.text.Replace( "\\n", "\n"  );
       }
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.SomeOneTalk )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.SomeOneTalk )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -267,7 +267,7 @@ public class LMMessagebox : MonoBehaviour
       _info_info.text    = _info_info.text.Replace( "\\n", "\n"  );
       _info_desc.text    = _info_desc.text.Replace( "\\n", "\n"  );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.Quest )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.Quest )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -281,7 +281,7 @@ public class LMMessagebox : MonoBehaviour
       _info_info.text    = _info_info.text.Replace( "\\n", "\n"  );
       _info_desc.text    = _info_desc.text.Replace( "\\n", "\n"  );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.LoveQuest )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.LoveQuest )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -298,7 +298,7 @@ public class LMMessagebox : MonoBehaviour
       _info_info.text    = _info_info.text.Replace( "\\n", "\n"  );
       _info_desc.text    = _info_desc.text.Replace( "\\n", "\n"  );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.MultiWindow )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.MultiWindow )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -313,7 +313,7 @@ public class LMMessagebox : MonoBehaviour
       _info_desc.text    = _info_desc.text.Replace( "\\n", "\n"  );
     }
     
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info && _id == (int)alrolio_DataMgr.MessageID.SecretLink )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info && _id == (int)tse_DataMgr.MessageID.SecretLink )
     {
       _notice.SetActive( false );
       _info.SetActive( true );
@@ -334,7 +334,7 @@ public class LMMessagebox : MonoBehaviour
     
     // The type is never set to Photo in this method, so this branch and its buttons are reached
     // only if that enum value equals one that is assigned.
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Photo )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Photo )
     {
       _notice.SetActive( false );
       _info.SetActive( false );
@@ -363,25 +363,25 @@ public class LMMessagebox : MonoBehaviour
     
     // Notice, Info and Photo ask a question with yes and no. Notice2 is a plain acknowledgement
     // with only ok.
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Notice )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Notice )
     {
       _yes.gameObject.SetActive( true );
       _no.gameObject.SetActive( true );
       _ok.gameObject.SetActive( false );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Notice2 )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Notice2 )
     {
       _yes.gameObject.SetActive( false );
       _no.gameObject.SetActive( false );
       _ok.gameObject.SetActive( true );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Info )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Info )
     {
       _yes.gameObject.SetActive( true );
       _no.gameObject.SetActive( true );
       _ok.gameObject.SetActive( false );
     }
-    if( _type == (int)alrolio_DataMgr.MessageWindowType.Photo )
+    if( _type == (int)tse_DataMgr.MessageWindowType.Photo )
     {
       _yes.gameObject.SetActive( true );
       _no.gameObject.SetActive( true );

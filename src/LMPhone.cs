@@ -37,7 +37,7 @@ public class LMPhone : MonoBehaviour
   public int                     _Msg_New_ID1             = 0;
   public int                     _Msg_New_ID2             = 0;
   public int                     _Msg_New_ID3             = 0;
-  public alrolio_DataMgr.GMMsg       _Msg_Char_Data           = null;
+  public tse_DataMgr.GMMsg       _Msg_Char_Data           = null;
   
   public Text                    _Act_Head                = null;
   public List<Button>            _Act_Node                = null;

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 using Util;
 
-using tse_DataMgr;
+using static tse_DataMgr;
 
 /// <summary>
 /// Choice menu that fades in over _fadefull seconds and out again. _state runs 0 idle, 1 fading in,

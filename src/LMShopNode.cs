@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 using Util;
-using tse_DataMgr;
+using static tse_DataMgr;
 
 /// <summary>
 /// Holds the UI fields for one shop entry. The GameObject fields are markers to switch on or off.

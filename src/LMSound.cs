@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 using Util;
 
-using tse_DataMgr;
+using static tse_DataMgr;
 
 /// <summary>
 /// Plays music, two effect channels, voice and UI sounds, each with its own stored volume.

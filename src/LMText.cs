@@ -10,8 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public class LMText : MonoBehaviour
 {
-    alrolio_SceneMgr _scene;
-    alrolio_DataMgr _db;
+    tse_SceneMgr _scene;
+    tse_DataMgr _db;
 
     public Text _textNText;
     public Text _textNHead;
@@ -40,7 +40,7 @@ public class LMText : MonoBehaviour
     string  _textcolor;
     int     _wordwrap;
 
-    alrolio_DataMgr.ContentData _data;
+    tse_DataMgr.ContentData _data;
 
     /// <summary>
     /// _des_str is the processed line with Unity rich-text tags, and the typing loop shows prefixes
@@ -97,11 +97,11 @@ public class LMText : MonoBehaviour
         _textFBack.gameObject.SetActive(false);
     }
 
-    public void Init(alrolio_SceneMgr scene)
+    public void Init(tse_SceneMgr scene)
     {
         _scene = scene;
 
-        _db = DontDestroyMonoSingleton<alrolio_GameMgr>.GetInstance.GetDataMgr();
+        _db = DontDestroyMonoSingleton<tse_GameMgr>.GetInstance.GetDataMgr();
     }
 
     public void setEnd()
@@ -637,7 +637,7 @@ public class LMText : MonoBehaviour
     /// shows the panel at once. A height under 360 picks the compact layout, and anything else
     /// picks full-screen.
     /// </summary>
-    public void setFadein(alrolio_DataMgr.ContentData data, bool skip)
+    public void setFadein(tse_DataMgr.ContentData data, bool skip)
     {
         _state = 1;
 
@@ -723,15 +723,15 @@ public class LMText : MonoBehaviour
 
             _type = 0;
 
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_LEFT)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_LEFT)
             {
                 _textNText.alignment = TextAnchor.UpperLeft;
             }
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_MIDDLE)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_MIDDLE)
             {
                 _textNText.alignment = TextAnchor.UpperCenter;
             }
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_RIGHT)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_RIGHT)
             {
                 _textNText.alignment = TextAnchor.UpperRight;
             }
@@ -765,15 +765,15 @@ public class LMText : MonoBehaviour
 
             _type = 1;
 
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_LEFT)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_LEFT)
             {
                 _textFText.alignment = TextAnchor.UpperLeft;
             }
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_MIDDLE)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_MIDDLE)
             {
                 _textFText.alignment = TextAnchor.UpperCenter;
             }
-            if (data.align == alrolio_DataMgr.EALIGN.EALIGN_RIGHT)
+            if (data.align == tse_DataMgr.EALIGN.EALIGN_RIGHT)
             {
                 _textFText.alignment = TextAnchor.UpperRight;
             }
@@ -831,15 +831,15 @@ public class LMText : MonoBehaviour
 
             _type = 0;
 
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_LEFT)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_LEFT)
             {
                 _textNText.alignment = TextAnchor.UpperLeft;
             }
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_MIDDLE)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_MIDDLE)
             {
                 _textNText.alignment = TextAnchor.UpperCenter;
             }
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_RIGHT)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_RIGHT)
             {
                 _textNText.alignment = TextAnchor.UpperRight;
             }
@@ -872,15 +872,15 @@ public class LMText : MonoBehaviour
 
             _type = 1;
 
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_LEFT)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_LEFT)
             {
                 _textFText.alignment = TextAnchor.UpperLeft;
             }
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_MIDDLE)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_MIDDLE)
             {
                 _textFText.alignment = TextAnchor.UpperCenter;
             }
-            if (_data.align == alrolio_DataMgr.EALIGN.EALIGN_RIGHT)
+            if (_data.align == tse_DataMgr.EALIGN.EALIGN_RIGHT)
             {
                 _textFText.alignment = TextAnchor.UpperRight;
             }
@@ -1201,14 +1201,14 @@ public class LMText : MonoBehaviour
                     else if (_des_inst[_pos] == "i")
                     {
                         _it = true;
-                        _pos += 4;
+                        _pos += 3;
 
                         continue;
                     }
                     else if (_des_inst[_pos] == "n")
                     {
                         _it = false;
-                        _pos += 5;
+                        _pos += 4;
 
                         continue;
                     }

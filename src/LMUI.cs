@@ -1084,7 +1084,7 @@ public class LMUI : MonoBehaviour
         // shows its own message. The match is on title text in both languages.
         if (!_scene.isDLCDownload(1))
         {
-            if (info.Contains("아델라 DLC") || info.Contains("Adela DLC"))
+            if (info.Contains("아델라 After") || info.Contains("Adela After"))
             {
                 _scene._msg.setMsgText(32);
                 return;
@@ -1092,7 +1092,7 @@ public class LMUI : MonoBehaviour
         }
         if (!_scene.isDLCDownload(2))
         {
-            if (info.Contains("방예나 DLC") || info.Contains("Yena DLC"))
+            if (info.Contains("방예나 After") || info.Contains("Yena After"))
             {
                 _scene._msg.setMsgText(36);
                 return;
@@ -1100,7 +1100,7 @@ public class LMUI : MonoBehaviour
         }
         if (!_scene.isDLCDownload(3))
         {
-            if (info.Contains("편수희 DLC") || info.Contains("Soohee DLC"))
+            if (info.Contains("편수희 After") || info.Contains("Soohee After"))
             {
                 _scene._msg.setMsgText(43);
                 return;
@@ -1625,8 +1625,8 @@ public class LMUI : MonoBehaviour
                 // empty part.
                 if(com[i].Substring(0,1) == "@")
                 {
-                    tmp = tmp.Replace(" ", "");
                     tmp = com[i].Substring(1);
+                    tmp = tmp.Replace(" ", "");
                     data = tmp.Split('=');
                     voice = data[0] + "_" + data[1];
                     break;

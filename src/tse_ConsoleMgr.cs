@@ -97,7 +97,7 @@ public class tse_ConsoleMgr : MonoBehaviour
 								txt_result = " ok \n";
 								// int.Parse throws on input that is not a number, and the rest of
 								// this command is skipped.
-								sm.setScenePage ("", int.Parse (source [1]));
+								sm.setScenePage (sm.getScene (), int.Parse (source [1]));
 						}
 						//scene
 						if (source [0] == "scene" && source.Length == 1) {
@@ -162,8 +162,7 @@ public class tse_ConsoleMgr : MonoBehaviour
 						}
 
 						if (source [0] == "fps" ) {
-								// fps is never assigned in this class, so this shows its default
-								// value.
+								fps = (int)(1.0f / Time.unscaledDeltaTime);
 								txt_result = " " + fps.ToString() + "\n";
 						}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,10 @@ public class tse_DataMgr : MonoBehaviour
     [SerializeField]
     private Dictionary<string, string> _SystemStr = new Dictionary<string, string>();
 
+    // 이름 색상
+    [SerializeField]
+    private Dictionary<string, string> _NameColor = new Dictionary<string, string>();
+
     // ----------------------------
 
     private static bool _Created = false; // 다중 실행 방지
@@ -59,7 +64,104 @@ public class tse_DataMgr : MonoBehaviour
         _Created = true;
     }
     // ----------------------------
+    // 데이터 목록
+
+    /// <summary>
+    /// String-keyed table that keeps its keys in insertion order. A missing or null key reads as a
+    /// fresh T, never null, so callers can test .name straight away. Records that are structs are
+    /// copies: an edit must be written back with SetDicData.
+    /// </summary>
+    [System.Serializable]
+    public class DictionaryData<T> where T : new()
+    {
+        private Dictionary<string, T> _dic = new Dictionary<string, T>();
+        private List<string> _keys = new List<string>();
+
+        // 같은 키가 다시 오면 덮어쓴다
+        public void AddDicData(string _key, T _data)
+        {
+            if (this._dic.ContainsKey(_key) == false)
+            {
+                this._keys.Add(_key);
+            }
+            this._dic[_key] = _data;
+        }
+        // 없는 키는 무시한다
+        public void SetDicData(string _key, T _data)
+        {
+            if (IsData(_key) == false)
+            {
+                return;
+            }
+            this._dic[_key] = _data;
+        }
+        public T GetData(string _key)
+        {
+            T _data;
+            if (_key == null || this._dic.TryGetValue(_key, out _data) == false)
+            {
+                return new T();
+            }
+            return _data;
+        }
+        // 키 목록의 복사본 (입력 순서)
+        public List<string> GetKeys()
+        {
+            return new List<string>(this._keys);
+        }
+        public bool IsData(string _key)
+        {
+            if (_key == null)
+            {
+                return false;
+            }
+            return this._dic.ContainsKey(_key);
+        }
+    }
+
+    /// <summary>
+    /// Ordered list of scene parts. GetList returns default for an index out of range.
+    /// </summary>
+    [System.Serializable]
+    public class ListData<T>
+    {
+        private List<T> _list = new List<T>();
+
+        public void AddListData(T _data)
+        {
+            this._list.Add(_data);
+        }
+        public int GetCount()
+        {
+            return this._list.Count;
+        }
+        public T GetList(int i)
+        {
+            if (i < 0 || i >= this._list.Count)
+            {
+                return default(T);
+            }
+            return this._list[i];
+        }
+        public ReadOnlyCollection<T> GetListData()
+        {
+            return this._list.AsReadOnly();
+        }
+    }
+    // ----------------------------
     // 다음은 전역 변수 함수
+
+    // 전역변수 데이터
+    // A struct: GetData hands out a copy, so every edit is written back with SetDicData.
+    public struct GlobalVar
+    {
+        public string name;
+        public int type; // 0 정수, 1 문자열 (소수도 문자열로 저장)
+        public int def_int; // 초기값
+        public int data_int;
+        public string def_str; // 초기값
+        public string data_str;
+    }
 
     // 변수처리
     // 전역변수 ----------------------------
@@ -102,6 +204,14 @@ public class tse_DataMgr : MonoBehaviour
             }
             return this._GlobalVar.GetData(_id).data_str;
         }
+    }
+    /// <summary>
+    /// Console form ("var X"). The variable's own type decides how it is printed, so the given type
+    /// is not used, and language 0 leaves the name unchanged.
+    /// </summary>
+    public string GetVar(string _id, TSE_VAR_TYPE _type)
+    {
+        return GetVar(_id, 0);
     }
     public int GetVarInt(string _id)
     {
@@ -346,6 +456,13 @@ public class tse_DataMgr : MonoBehaviour
         }        
     }
 
+    // 함수 데이터
+    public struct GlobalFunc
+    {
+        public string name;
+        public string data; // ;로 구분된 문장
+    }
+
     // 함수 처리
     // 함수 ----------------------------
     public DictionaryData<GlobalFunc> GetFunc()
@@ -579,6 +696,18 @@ public class tse_DataMgr : MonoBehaviour
             this._GlobalVar.SetDicData(Dv_data_left.name, Dv_data_left);
         }
     }
+    // 조건문 데이터
+    public struct GlobalIf
+    {
+        public string name;
+        public string cond;
+        public string _scene; // 참일 때 이동할 씬
+        public int _page; // 1부터
+        public string _func;
+        public string _if;
+        public string _tag;
+    }
+
     // 조건문 처리
     // ----------------------------
     public DictionaryData<GlobalIf> GetIf()
@@ -671,10 +800,10 @@ public class tse_DataMgr : MonoBehaviour
                         {
                             bResult = true;
                         }
-                        else
-                        {
-                            bResult = false;
-                        }
+                    }
+                    else
+                    {
+                        bResult = false;
                     }
                 }
                 if (iState == 2)
@@ -979,6 +1108,22 @@ public class tse_DataMgr : MonoBehaviour
         return false;
     }
 
+    // 리소스 오브젝트 데이터
+    // A class whose name starts as "": a missing object reads with name "" and a null file.
+    public class ResourceObject
+    {
+        public string name = "";
+        public string resourceType;
+        public string category;
+        public int width;
+        public int height;
+        public int frame;
+        public string ex;
+        public string file; // 프레임 파일 1
+        public string file2; // 프레임 파일 2
+        public string file3; // 프레임 파일 3
+    }
+
     // 리소스 오브젝트   
     public DictionaryData<ResourceObject> GetResourceObjList()
     {
@@ -1008,11 +1153,184 @@ public class tse_DataMgr : MonoBehaviour
         }
         return this._ResourceObjList.GetData(strID).file;
     }
+    // 씬 데이터
+    public class SceneNode
+    {
+        public string name;
+        public ListData<Layer> layerList;
+        public ListData<Page> pageList;
+        public ListData<LMImageCheck> checkList;
+
+        public void InitList()
+        {
+            this.layerList = new ListData<Layer>();
+            this.pageList = new ListData<Page>();
+            this.checkList = new ListData<LMImageCheck>();
+        }
+    }
+    public class Layer
+    {
+        public string name;
+        public string objectID;
+        public int index; // 평면화된 목록에서의 위치, 0은 배경
+    }
+    public class LMImageCheck
+    {
+        public string name;
+        public int page; // 페이지 위치 (id 아님)
+        public int type; // 10/11 이미지 in/out, 0/1 배경 in/out, 2 reserved
+    }
+    public class Page
+    {
+        public int id;
+        public string comment;
+        public int delayTime; // -1 클릭 대기, 0보다 크면 ms
+        public SoundData bgm;
+        public SoundData sound;
+        public ListData<ImageData> imageListIn;
+        public ListData<ImageData> imageListOut;
+        public BGData bgIn;
+        public BGData bgOut;
+        public ContentData content;
+        public LMSwitchData lmSwitch;
+        public LMGoToData lmGotoData;
+
+        public void InitList()
+        {
+            this.imageListIn = new ListData<ImageData>();
+            this.imageListOut = new ListData<ImageData>();
+        }
+    }
+    public class SoundData
+    {
+        public string name;
+        public int count;
+    }
+    public class ImageData
+    {
+        public string name;
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+        public bool RatioFix;
+        public bool Active;
+        public bool multi;
+        public int time;
+        public int move;
+        public Color32 colorFilter;
+        public string fadeType; // 페이드 속성이 없으면 null
+        public ImageFadeEffectData fadeEffect;
+        public string invert;
+        public string exType; // button, input, timer
+        public ImageButtonData buttonData;
+    }
+    public class ImageFadeEffectData
+    {
+        public int x;
+        public int y;
+        public int widthPercent;
+        public int hegithPercent;
+        public int rotate;
+        public string option;
+        public bool alphaBlend;
+        public bool sync;
+    }
+    public class ImageButtonData
+    {
+        public bool active;
+        public string _scene;
+        public int _page;
+        public string _func;
+        public string _if;
+        public string _tag;
+        public string _var;
+    }
+    public class BGData
+    {
+        public string name;
+        public int time;
+        public int move;
+        public bool multi;
+        public Color32 colorFilter;
+        public string fadeType;
+        public BGDetailData bgDetailData;
+    }
+    public class BGDetailData
+    {
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+        public int rotate;
+        public string option;
+    }
+    public enum EALIGN
+    {
+        EALIGN_LEFT,
+        EALIGN_MIDDLE,
+        EALIGN_RIGHT
+    }
+    public class ContentData
+    {
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+        public int line;
+        public byte alpha;
+        public Color32 fontColor;
+        public Color32 bgColor;
+        public EALIGN align;
+        public bool multi;
+        public int speed;
+        public int eventDeployment;
+        public string text = ""; // LMText trims it, so it is never null
+    }
+    public class LMSwitchData
+    {
+        public int alpha;
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+        public int multi;
+        public Color32 fontColor;
+        public Color32 bgColor;
+        public string title;
+        public ListData<LMCaseData> caseList;
+
+        public void InitList()
+        {
+            this.caseList = new ListData<LMCaseData>();
+        }
+    }
+    public class LMCaseData
+    {
+        public string title;
+        public LMGoToData goTo;
+    }
+    public class LMGoToData
+    {
+        public string scene;
+        public int page; // 1부터
+        public string _func;
+        public string _if;
+        public string _tag;
+    }
+
     // 씬데이터
     public DictionaryData<SceneNode> GetSceneList()
     {
         return this._SceneList;
     }
+    // UI 위치 데이터
+    public class UIPosData
+    {
+        public string name;
+        public Vector2 position;
+    }
+
     // UI 리스트
     public DictionaryData<UIPosData> GetUIPosDataList()
     {
@@ -1033,6 +1351,67 @@ public class tse_DataMgr : MonoBehaviour
     public List<string> GetReservedString()
     {
         return this._ReservedString;
+    }
+    // 메시지 번호 (예약어 번호와 같다)
+    public enum MessageID
+    {
+        GMScene2 = 8,
+        Talk = 14,
+        SomeOneTalk = 15,
+        Quest = 17,
+        LoveQuest = 18,
+        NeedUseKey = 28,
+        SelectItem = 29,
+        MultiWindow = 30,
+        Photo = 33,
+        UnMultiWindow = 34,
+        SecretLink = 35,
+        Start = 40,
+        End = 41
+    }
+    // 메시지 창 종류
+    public enum MessageWindowType
+    {
+        Notice = 0,
+        Notice2 = 1,
+        Info = 2,
+        Photo = 3
+    }
+
+    // 시스템 문자열
+    // An unknown key gives "", never null.
+    public string GetSytemStr(string _key)
+    {
+        string str;
+        if (this._SystemStr.TryGetValue(_key, out str))
+        {
+            return str;
+        }
+        return "";
+    }
+    public void SetSytemStr(string _key, string _str)
+    {
+        this._SystemStr[_key] = _str;
+    }
+
+    // 이름 색상
+    public void AddNameColor(string _name, string _color)
+    {
+        this._NameColor[_name] = _color;
+    }
+    public void ClearNameColor()
+    {
+        this._NameColor.Clear();
+    }
+    // An unknown name gives null: LMText then keeps the default colour.
+    public string GetNameColor(string _name)
+    {
+        string str;
+        if (this._NameColor.TryGetValue(_name, out str))
+        {
+            return str;
+        }
+        return null;
     }
     // 게임 기본 설정
     public struct GMBase
@@ -1240,6 +1619,157 @@ public class tse_DataMgr : MonoBehaviour
         // 월급으로 환산해서 return
         return iTemp / 12;
     }
+
+    // 게임 데이터
+    // Text fields stay null when the data gives none: a null condition is how a missing one shows.
+    public class GMEvent
+    {
+        public int id;
+        public int clear; // 클리어한 영업일, 0 이면 미완료
+        public int money;
+        public int dlc;
+        public int charater1;
+        public int charater2;
+        public int charater3;
+        public int play; // oneplay
+        public int now;
+        public string name;
+        public string disable_condition; // 사전조건
+        public string disable_desc; // 사전설명
+        public string desc; // 설명
+        public string condition; // 출현조건
+        public string func; // 실행함수
+        public string scene; // 이동장면
+        public int page; // 이동페이지 (1부터)
+    }
+    public class GMStore
+    {
+        public int id;
+        public int locate; // 진열대 1~9
+        public int sid; // 그림 번호
+        public int money;
+        public int dlc;
+        public int sale;
+        public int view;
+        public int use; // 개장한 영업일, 0 이면 닫힘
+        public int use_count;
+        public string name;
+        public string desc; // 설명
+        public string disable; // 사전설명
+        public string condition; // 출현조건
+        public string func; // 실행함수
+    }
+    public class GMPromotion
+    {
+        public int id; // 상점 번호와 같다
+        public int store;
+        public int money;
+        public int dlc;
+        public int customer;
+        public int view;
+        public int use; // 사용한 영업일
+        public int use_count;
+        public int quest; // 연관퀘스트
+        public string name;
+        public string desc; // 설명
+        public string condition; // 출현조건
+        public string func; // 실행함수
+    }
+    public class GMPresent
+    {
+        public int id;
+        public int charater; // 1~3 캐릭터, 4 팬클럽, 5 포인트, 6~8 DLC3
+        public int money;
+        public int dlc;
+        public int love;
+        public int use; // 선물한 영업일, 0 이면 미사용
+        public int use_count;
+        public int page; // 이동페이지 (1부터)
+        public string name;
+        public string desc; // 설명
+        public string disable; // 사전설명
+        public string condition; // 출현조건
+        public string func; // 실행함수
+        public string scene; // 이동장면
+    }
+    public class GMMsg
+    {
+        public int id;
+        public int charater;
+        public int dlc;
+        public int clear; // 읽은 영업일
+        public int line; // 보여준 줄 수
+        public int select; // 1 이면 끝남
+        public int type; // 1 이면 alert
+        public List<GMMsgNode> data;
+        public string desc; // 설명
+        public string condition; // 출현조건
+        public string func; // 실행함수
+    }
+    // A class: the language loader edits data[i].text in place.
+    public class GMMsgNode
+    {
+        public int type; // 0 text, 1 img, 2 present
+        public string text; // "#t=이름;내용"
+    }
+    public class GMQuest
+    {
+        public int id;
+        public int vip;
+        public int dlc;
+        public int accept; // 수락한 영업일
+        public int clear; // 완료한 영업일
+        public string name;
+        public string desc_m; // 미션설명
+        public string desc_r; // 보상설명
+        public string condition_start; // 출현조건
+        public string condition_end; // 완료조건
+        public string reward; // 보상
+        public string text_start; // 출현대사
+        public string text_end; // 완료대사
+    }
+    public class GMLove
+    {
+        public int id;
+        public int charater;
+        public int level; // 호감도 하한
+        public int max; // 호감도 상한
+        public string name;
+        public string text;
+    }
+    public class GMVip
+    {
+        public int id;
+        public string name;
+        public string file; // some/game/ 아래 그림
+        public string text1; // 퀘스트 완료 전 대사
+        public string text2; // 퀘스트 완료 후 대사
+    }
+    public class GMComment
+    {
+        public int id; // 줄 위치
+        public int dlc;
+        public int store;
+        public int promotion;
+        public string text;
+        public string desc;
+    }
+
+    // GMIf scans the fixed indices 0..199 of events and 0..99 of presents, so those tables must
+    // be at least that long. Store 127 is the highest store id the game asks for, and chats run
+    // past id 100 for gift reactions.
+    private GMEvent[] eventList = new GMEvent[200];
+    private GMStore[] storeList = new GMStore[200];
+    private GMPromotion[] promotionList = new GMPromotion[200];
+    private GMPresent[] presentList = new GMPresent[100];
+    private GMMsg[] msgList = new GMMsg[200];
+    private GMQuest[] questList = new GMQuest[100];
+    private GMLove[] loveList = new GMLove[100];
+    private GMVip[] vipList = new GMVip[100];
+    // 코멘트는 줄 위치로 늘어난다
+    private List<GMComment> commentList = new List<GMComment>();
+    // 마지막 일반 코멘트 위치 (첫 상점 코멘트 위치 - 1)
+    public int commentCount;
 
     // 이벤트
     public void SetGMEvent(int _id, GMEvent _data)
@@ -1576,6 +2106,311 @@ public class tse_DataMgr : MonoBehaviour
         return false;
     }
 
+    // 선물
+    public void SetGMPresent(int _id, GMPresent _data)
+    {
+        if (this.presentList[_id] != null)
+        {
+            _data.use = this.presentList[_id].use;
+            _data.use_count = this.presentList[_id].use_count;
+        }
+        this.presentList[_id] = _data;
+    }
+    public void SetGMPresentUse(int _id)
+    {
+        this.presentList[_id].use = GetVarInt("$영업일");
+        this.presentList[_id].use_count++;
+    }
+    public void SetGMPresentUse(int _id, int _use)
+    {
+        if (this.presentList[_id] == null)
+        {
+            return;
+        }
+        this.presentList[_id].use = _use;
+    }
+    public void SetGMPresentUse(int _id, int _use, int _use_count)
+    {
+        if (this.presentList[_id] == null)
+        {
+            return;
+        }
+        this.presentList[_id].use = _use;
+        this.presentList[_id].use_count = _use_count;
+    }
+    /// <summary>
+    /// Puts the present back to unused, so it can be given again. use_count is kept.
+    /// </summary>
+    public void SetGMPresentClear(int _id)
+    {
+        this.presentList[_id].use = 0;
+    }
+    public GMPresent GetGMPresent(int _id)
+    {
+        if (_id < 0 || _id >= this.presentList.Length)
+        {
+            return null;
+        }
+        return this.presentList[_id];
+    }
+    public int GetGMPresentCount()
+    {
+        return this.presentList.Length;
+    }
+    // 오늘 해당 종류의 선물을 했는지 검사
+    public bool GetGMPresentActive(int _day, int _char)
+    {
+        for (int i = 0; i < this.presentList.Length; i++)
+        {
+            if (this.presentList[i] != null && this.presentList[i].charater == _char && this.presentList[i].use == _day)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+    /// <summary>
+    /// True when every present of the DLC was given at least once. It is also true when the DLC
+    /// has none.
+    /// </summary>
+    public bool GetGMPresentClearCount(int iDLC)
+    {
+        int iMax = 0;
+        int iData = 0;
+        for (int i = 0; i < this.presentList.Length; i++)
+        {
+            if (this.presentList[i] != null)
+            {
+                if (this.presentList[i].dlc == iDLC && this.presentList[i].use_count > 0)
+                {
+                    iData++;
+                }
+                if (this.presentList[i].dlc == iDLC)
+                {
+                    iMax++;
+                }
+            }
+        }
+        if (iMax == iData)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    // 메시지
+    // The read state (clear, line, select) of a stored chat is kept when it is loaded again.
+    public void SetGMMsg(int _id, GMMsg _data)
+    {
+        if (this.msgList[_id] != null)
+        {
+            _data.clear = this.msgList[_id].clear;
+            _data.line = this.msgList[_id].line;
+            _data.select = this.msgList[_id].select;
+        }
+        this.msgList[_id] = _data;
+    }
+    public void SetGMMsgView(int _id, int _clear, int _line, int _select)
+    {
+        if (this.msgList[_id] == null)
+        {
+            return;
+        }
+        this.msgList[_id].clear = _clear;
+        this.msgList[_id].line = _line;
+        this.msgList[_id].select = _select;
+    }
+    public GMMsg GetGMMsg(int _id)
+    {
+        if (_id < 0 || _id >= this.msgList.Length)
+        {
+            return null;
+        }
+        return this.msgList[_id];
+    }
+    public int GetGMMsgCount()
+    {
+        return this.msgList.Length;
+    }
+
+    // 퀘스트
+    public void SetGMQuest(int _id, GMQuest _data)
+    {
+        if (this.questList[_id] != null)
+        {
+            _data.accept = this.questList[_id].accept;
+            _data.clear = this.questList[_id].clear;
+        }
+        this.questList[_id] = _data;
+    }
+    public void SetGMQuest(int _id, int _accept, int _clear)
+    {
+        if (this.questList[_id] == null)
+        {
+            return;
+        }
+        this.questList[_id].accept = _accept;
+        this.questList[_id].clear = _clear;
+    }
+    public void SetGMQuestAccept(int _id)
+    {
+        this.questList[_id].accept = GetVarInt("$영업일");
+    }
+    public void SetGMQuestClear(int _id)
+    {
+        this.questList[_id].clear = GetVarInt("$영업일");
+    }
+    // 해당 VIP의 퀘스트를 완료했는지 검사
+    public bool SetGMQuestClearVip(int _vip)
+    {
+        for (int i = 0; i < this.questList.Length; i++)
+        {
+            if (this.questList[i] != null && this.questList[i].vip == _vip && this.questList[i].clear > 0)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+    public GMQuest GetGMQuest(int _id)
+    {
+        if (_id < 0 || _id >= this.questList.Length)
+        {
+            return null;
+        }
+        return this.questList[_id];
+    }
+    public int GetGMQuestCount()
+    {
+        return this.questList.Length;
+    }
+    /// <summary>
+    /// True when every quest of the DLC was completed. It is also true when the DLC has none.
+    /// </summary>
+    public bool GetGMQuestClearCount(int iDLC)
+    {
+        int iMax = 0;
+        int iData = 0;
+        for (int i = 0; i < this.questList.Length; i++)
+        {
+            if (this.questList[i] != null)
+            {
+                if (this.questList[i].dlc == iDLC && this.questList[i].clear > 0)
+                {
+                    iData++;
+                }
+                if (this.questList[i].dlc == iDLC)
+                {
+                    iMax++;
+                }
+            }
+        }
+        if (iMax == iData)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    // 호감도
+    public void SetGMLove(int _id, GMLove _data)
+    {
+        this.loveList[_id] = _data;
+    }
+    public GMLove GetGMLove(int _id)
+    {
+        if (_id < 0 || _id >= this.loveList.Length)
+        {
+            return null;
+        }
+        return this.loveList[_id];
+    }
+    /// <summary>
+    /// Text of the character's record whose level..max range holds the affection. None gives "".
+    /// </summary>
+    public string GetGMLoveText(int _char, int _love)
+    {
+        for (int i = 0; i < this.loveList.Length; i++)
+        {
+            if (this.loveList[i] != null && this.loveList[i].charater == _char && this.loveList[i].level <= _love && _love <= this.loveList[i].max)
+            {
+                return this.loveList[i].text;
+            }
+        }
+        return "";
+    }
+
+    // VIP
+    public void SetGMVip(int _id, GMVip _data)
+    {
+        this.vipList[_id] = _data;
+    }
+    public GMVip GetGMVip(int _id)
+    {
+        if (_id < 0 || _id >= this.vipList.Length)
+        {
+            return null;
+        }
+        return this.vipList[_id];
+    }
+    public string GetGMVipFile(int _id)
+    {
+        GMVip vip = GetGMVip(_id);
+        if (vip == null)
+        {
+            return "";
+        }
+        return vip.file;
+    }
+
+    // 코멘트
+    public void SetGMComment(int _id, GMComment _data)
+    {
+        while (this.commentList.Count <= _id)
+        {
+            this.commentList.Add(null);
+        }
+        this.commentList[_id] = _data;
+    }
+    public GMComment GetGMComment(int _id)
+    {
+        if (_id < 0 || _id >= this.commentList.Count)
+        {
+            return null;
+        }
+        return this.commentList[_id];
+    }
+    /// <summary>
+    /// A random comment about the store on the customer's shelf. Without one, a random general
+    /// comment (store 0) is used, and without those "".
+    /// </summary>
+    public string GetGMCommentOne(int _store)
+    {
+        List<GMComment> list = new List<GMComment>();
+        for (int i = 0; i < this.commentList.Count; i++)
+        {
+            if (this.commentList[i] != null && this.commentList[i].store == _store)
+            {
+                list.Add(this.commentList[i]);
+            }
+        }
+        if (list.Count == 0)
+        {
+            for (int i = 0; i < this.commentList.Count; i++)
+            {
+                if (this.commentList[i] != null && this.commentList[i].store == 0)
+                {
+                    list.Add(this.commentList[i]);
+                }
+            }
+        }
+        if (list.Count == 0)
+        {
+            return "";
+        }
+        return list[Random.Range(0, list.Count)].text;
+    }
+
     // 게임 조건문 처리 (# and, | or)
     public bool GMIf(string strCal)
     {
@@ -1624,6 +2459,10 @@ public class tse_DataMgr : MonoBehaviour
                         {
                             bResult = true;
                         }
+                    }
+                    else
+                    {
+                        bResult = false;
                     }
                 }
                 if (iState == 2)
@@ -2192,4 +3031,10 @@ public class tse_DataMgr : MonoBehaviour
     }
 
     public struct GMEvent_Unused_Placeholder_DoNotUse { }
+}
+
+// 변수 형 (콘솔의 var 명령)
+public enum TSE_VAR_TYPE
+{
+    INT = 0
 }

@@ -8,7 +8,6 @@ using Util;
 using UnityEngine.SceneManagement;
 using System.Linq;
 using System.Collections.ObjectModel;
-using Kino;
 
 // LMProj
 
@@ -238,7 +237,7 @@ public class tse_SceneMgr : MonoBehaviour
     }
 
     //LMProj
-    public Sprite getSpriteINResource(string type, string file, int iDLC)
+    public Sprite getSpriteINResource(string type, string file, int iDLC = -1)
     {
         Sprite aSprite = null;
         string rPath = "";
@@ -710,10 +709,10 @@ public class tse_SceneMgr : MonoBehaviour
                 runComment(_pageNode.comment);
 
                 // 장면 저장하기
-                _save.CheckItem("ep", _sceneName, _page);
-                _save.CheckItem("ep_dlc1", _sceneName, _page);
-                _save.CheckItem("ep_dlc2", _sceneName, _page);
-                _save.CheckItem("ep_dlc3", _sceneName, _page);
+                _save.CheckItem("ep", _sceneName, _page + 1);
+                _save.CheckItem("ep_dlc1", _sceneName, _page + 1);
+                _save.CheckItem("ep_dlc2", _sceneName, _page + 1);
+                _save.CheckItem("ep_dlc3", _sceneName, _page + 1);
 
                 // Slot 999 is the autosave that setClearPage offers to resume when going from
                 // intro to title, and deletes on other returns to title.
@@ -1750,9 +1749,7 @@ public class tse_SceneMgr : MonoBehaviour
             _bClickStop = false;
             _instImgIn = _instImgOut = null;
             _pageCount = _sceneNode.pageList.GetCount();
-            // This uses iPage before it is clamped below. The clamp only protects the page chosen
-            // later in this method.
-            _pageNode = _sceneNode.pageList.GetListData()[iPage];
+            _pageNode = _sceneNode.pageList.GetListData()[Math.Min(Math.Max(iPage, 0), _pageCount - 1)];
 
             if (_pageNode.imageListIn != null)
             {
@@ -2625,12 +2622,13 @@ public class tse_SceneMgr : MonoBehaviour
         // that ratio first.
         byte[] bytes = ResizeTexture(tex, 388, 220).EncodeToPNG();
 
-        // A negative id writes a single shared capture.png and does not touch any save node or
-        // reopen the UI. A non-negative id writes "<id>.png", stores the save node, and brings the
-        // UI back on the fast save view.
+        // A negative id writes a single shared capture.png and does not touch any save node. A
+        // non-negative id writes "<id>.png", stores the save node, and brings the UI back on the
+        // fast save view.
         if (iID < 0)
         {
             _save.Savefile("capture.png", bytes);
+            _ui.gameObject.SetActive(true);
             Destroy(tex);
         }
         else
