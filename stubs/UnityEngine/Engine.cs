@@ -294,7 +294,7 @@ namespace UnityEngine
             GameObject srcRoot = original as GameObject ?? (original as Component)?._go;
             if (srcRoot is null)
             {
-                var copy = original.CloneRaw();
+                var copy = original.CloneAsset();
                 copy._destroyed = copy._destroyPending = false;
                 copy._name = original._name + "(Clone)";
                 return copy;

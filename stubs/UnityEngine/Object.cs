@@ -19,6 +19,8 @@ namespace UnityEngine
         internal virtual void SetName(string value) => _name = value ?? "";
 
         internal Object CloneRaw() => (Object)MemberwiseClone();
+        // Instantiate of an asset (not a GameObject or component): a copy that shares no mutable state.
+        internal virtual Object CloneAsset() => CloneRaw();
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original);

@@ -1,0 +1,16 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+	[Fact]
+	public void BootWakesTheManagersLoadsTheDataAndStartsTheIntro()
+	{
+		Game.Boot();
+		Assert.Equal("intro", Game.SM.getScene());
+		Assert.NotEqual(0, Game.DB.GetVarKeys().Count);
+		Assert.True(File.Exists(Path.Combine(Game.Save, "init.tss")));
+		Game.NoErrors();
+	}
+}
