@@ -43,7 +43,7 @@ public class Player
 	{
 		Component found = null;
 		foreach (GameObject go in EngineHost.Objects)
-			foreach (Component c in go.GetComponents())
+			foreach (Component c in go.Components)
 				if (c.GetType().Name == typeName && (found == null || (go.activeInHierarchy && !found.gameObject.activeInHierarchy)))
 					found = c;
 		return found ?? throw new ArgumentException("no component " + typeName);
@@ -117,13 +117,13 @@ public class Player
 		{
 			if (!go.activeInHierarchy)
 				continue;
-			foreach (Component c in go.GetComponents())
+			foreach (Component c in go.Components)
 			{
 				string v = c switch {
 					Text t when !string.IsNullOrEmpty(t.text) => "\"" + t.text.Replace("\n", "\\n") + "\"",
 					Image i when (i.overrideSprite ?? i.sprite) != null => "[" + (i.overrideSprite ?? i.sprite).name + "]",
 					SpriteRenderer r when r.sprite != null => "[" + r.sprite.name + "]",
-					Animator a when a.GetState() != "" => "(" + a.GetState() + ")",
+					Animator a when a.currentStateName != "" => "(" + a.currentStateName + ")",
 					_ => null
 				};
 				if (v != null)

@@ -82,7 +82,7 @@ public static class Scenes
 		foreach (string name in ButtonImages)
 		{
 			LMButton button = (LMButton)Make(sm.gameObject, name, typeof(LMButton), single, "");
-			button.GetComponent<Image>().sprite = Resources.Load<Sprite>(LMUtil.LoadImageFilePath + name);
+			button.GetComponent<Image>().sprite = Resources.Load<Sprite>(Util.LMUtil.LoadImgFilePath + name);
 			sm._buttonPool.Add(button);
 		}
 		Fill(sm, single);
@@ -99,9 +99,9 @@ public static class Scenes
 
 		// Animator controllers the game waits on or triggers.
 		sm._intro.GetComponent<Animator>().controller = new AnimatorController("Intro start")
-			.Timed("Intro start", "Intro idle", 1f).Timed("Intro idle", "Intro end", 3f);
+			.AddTimedTransition("Intro start", "Intro idle", 1f).AddTimedTransition("Intro idle", "Intro end", 3f);
 		sm._title.GetComponent<Animator>().controller = new AnimatorController("Title On")
-			.Trigger(null, "Off", "Title Off");
+			.AddTriggerTransition(AnimatorController.AnyState, "Off", "Title Off");
 		sm._ui.GetComponent<Animator>().controller = Triggers("Close", "Open", "Save_Tab", "Load_Tab", "Log_Tab", "Setting_Tab", "Extra_Tab", "Help_Tab", "Save_Fast");
 		sm._game._Ani_Game.controller = Triggers("Close", "Main", "First", "Open", "Paper_b", "Paper_s");
 		sm._game._Ani_Phone.controller = Triggers("Phone_Main", "Phone_Info", "Phone_Some", "Phone_Action", "Phone_Present", "Phone_Msg",
@@ -140,7 +140,7 @@ public static class Scenes
 	{
 		AnimatorController controller = new AnimatorController(start);
 		foreach (string state in states)
-			controller.Trigger(null, state, state);
+			controller.AddTriggerTransition(AnimatorController.AnyState, state, state);
 		return controller;
 	}
 
