@@ -65,7 +65,7 @@ public class Player
 			case "set": Set(w[1], w[2]); break;
 			case "wait": EngineHost.Run(Num(w[1])); return !EngineHost.QuitRequested;
 			case "quit": Application.Quit(); return false;
-			default: Find<tse_ui_Console>().onInputText(line.Trim()); break;
+			default: tse_ui_Console console = Find<tse_ui_Console>(); Handler(() => console.onInputText(line.Trim())); break;
 		}
 		EngineHost.Run(1f);
 		return !EngineHost.QuitRequested;
@@ -81,9 +81,21 @@ public class Player
 	static void Call(string target, string arg)
 	{
 		string[] p = target.Split('.');
-		Component c = Find(p[0]);
-		MethodInfo m = c.GetType().GetMethods().First(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1));
-		m.Invoke(c, arg == null ? null : new[] { Arg(m.GetParameters()[0].ParameterType, arg) });
+		object c = Find(p[0]);
+		// Component.field.Method: a method of the object a field holds, as a button wired to
+		// GameObject.SetActive does (`call LMGame._Guide.SetActive false`).
+		if (p.Length == 3)
+			c = c.GetType().GetField(p[1]).GetValue(c);
+		MethodInfo m = c.GetType().GetMethods().First(x => x.Name == p[^1] && x.GetParameters().Length == (arg == null ? 0 : 1));
+		object[] args = arg == null ? null : new[] { Arg(m.GetParameters()[0].ParameterType, arg) };
+		Handler(() => m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null));
+	}
+
+	// As Unity's event system does with a UI handler that throws: the exception is logged and the game goes on.
+	static void Handler(Action handler)
+	{
+		try { handler(); }
+		catch (Exception e) { EngineHost.Exceptions.Add(e); Console.Error.WriteLine(e); }
 	}
 
 	// What typing into a field or dragging a slider does: the value is set and the wired handler runs.

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -122,6 +123,24 @@ public static class Scenes
 			widget.transform.SetParent(console._ui.transform);
 		console._ui_Input.onEndEdit = console.onInputText;
 		new GameObject("ResolutionManager").AddComponent<ResolutionManager>();
+
+		// The message box's texts sit in their layout, as in the scene file, so a hidden layout hides its texts.
+		LMMessagebox msg = sm._msg;
+		foreach ((GameObject layout, Component[] parts) in new[] { (msg._notice, new Component[] { msg._notice_title, msg._notice_desc }),
+			(msg._info, new Component[] { msg._info_title, msg._info_desc, msg._info_info }),
+			(msg._photo, new Component[] { msg._photo_title, msg._photo_desc, msg._photo_info, msg._photo_Img }) })
+			foreach (Component part in parts)
+				part.transform.SetParent(layout.transform);
+
+		// The store's panels hold their parts, as in the scene file, so a hidden panel hides its
+		// texts; each guide text sits on its page.
+		foreach (string panel in new[] { "_Open", "_Paper_s", "_Paper_b", "_Fan", "_Sq", "_Guide" })
+			foreach (FieldInfo f in typeof(LMGame).GetFields())
+				if (f.Name.StartsWith(panel + "_") && f.Name != "_Guide_Text")
+					foreach (object part in f.GetValue(sm._game) is IList list ? list : new[] { f.GetValue(sm._game) })
+						(part as GameObject ?? ((Component)part).gameObject).transform.SetParent(((GameObject)typeof(LMGame).GetField(panel).GetValue(sm._game)).transform);
+		for (int i = 0; i < sm._game._Guide_Text.Count; i++)
+			sm._game._Guide_Text[i].transform.SetParent(sm._game._Guide_Page[i].transform);
 	}
 
 	static void BuildTest()
@@ -136,10 +155,11 @@ public static class Scenes
 		new GameObject("tse_Test_Sceneload").AddComponent<tse_Test_Sceneload>();
 	}
 
+	// A controller whose every state, the starting one too, is reached by the trigger of its name.
 	static AnimatorController Triggers(string start, params string[] states)
 	{
 		AnimatorController controller = new AnimatorController(start);
-		foreach (string state in states)
+		foreach (string state in states.Append(start).Where(x => x != ""))
 			controller.AddTriggerTransition(AnimatorController.AnyState, state, state);
 		return controller;
 	}

@@ -301,6 +301,7 @@ public class LMGame : MonoBehaviour
             _Lang_Text[37].fontSize = 12;
             UpdateUI();
         }
+        if (_language == 3 || _language == 4) UpdateUI();
     }
 
     /// <summary>

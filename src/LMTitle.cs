@@ -116,7 +116,7 @@ public class LMTitle : MonoBehaviour {
             // opened.
             string fname = getFilepath("art", "").TrimEnd('\\', '/');
             print(fname);
-            Process.Start(fname);
+            Process.Start(new ProcessStartInfo(fname) { UseShellExecute = true });
         }
     }
 }

@@ -1081,10 +1081,10 @@ public class LMUI : MonoBehaviour
 
         string info = _load_title[i].text;
         // A save whose title names an add-on that is not installed cannot be loaded. Each add-on
-        // shows its own message. The match is on title text in both languages.
+        // shows its own message. The match is on title text in all four languages (LMSave.Savenode).
         if (!_scene.isDLCDownload(1))
         {
-            if (info.Contains("아델라 After") || info.Contains("Adela After"))
+            if (info.Contains("아델라 After") || info.Contains("Adela After") || info.Contains("艾德菈 After"))
             {
                 _scene._msg.setMsgText(32);
                 return;
@@ -1092,7 +1092,7 @@ public class LMUI : MonoBehaviour
         }
         if (!_scene.isDLCDownload(2))
         {
-            if (info.Contains("방예나 After") || info.Contains("Yena After"))
+            if (info.Contains("방예나 After") || info.Contains("Yena After") || info.Contains("藝娜 After") || info.Contains("艺娜 After"))
             {
                 _scene._msg.setMsgText(36);
                 return;
@@ -1100,7 +1100,7 @@ public class LMUI : MonoBehaviour
         }
         if (!_scene.isDLCDownload(3))
         {
-            if (info.Contains("편수희 After") || info.Contains("Soohee After"))
+            if (info.Contains("편수희 After") || info.Contains("Soohee After") || info.Contains("秀熙 After"))
             {
                 _scene._msg.setMsgText(43);
                 return;

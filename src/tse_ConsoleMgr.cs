@@ -162,7 +162,7 @@ public class tse_ConsoleMgr : MonoBehaviour
 						}
 
 						if (source [0] == "fps" ) {
-								fps = (int)(1.0f / Time.unscaledDeltaTime);
+								fps = (int)(1.0f / Time.unscaledDeltaTime + 0.5f);
 								txt_result = " " + fps.ToString() + "\n";
 						}
 

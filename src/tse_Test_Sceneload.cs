@@ -20,7 +20,7 @@ public class tse_Test_Sceneload : MonoBehaviour
 	{
 		string folder = @"c://steam";
 		// Opens the given folder with the operating system's default handler.
-		Process.Start(folder.TrimEnd('\\','/'));		
+		Process.Start(new ProcessStartInfo(folder.TrimEnd('\\','/')) { UseShellExecute = true });		
 	}
 
 }

@@ -24,6 +24,7 @@ namespace UnityEngine
         {
             Application.dataPath = Normalize(dataPath);
             Application.persistentDataPath = Normalize(persistentDataPath);
+            Screen.LoadMode();
         }
 
         static string Normalize(string path)
@@ -129,7 +130,24 @@ namespace UnityEngine
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
         public static Resolution currentResolution { get; internal set; } = new Resolution { width = 1920, height = 1080 };
-        public static bool fullScreen { get; set; }
+        // As in a Unity standalone player, the full-screen mode is kept in the player prefs (on Linux a "prefs" file
+        // beside the persistent data) and comes back at the next start; windowed when there are none.
+        static bool _fullScreen;
+        public static bool fullScreen
+        {
+            get => _fullScreen;
+            set
+            {
+                _fullScreen = value;
+                if (Directory.Exists(Application.persistentDataPath))
+                    File.WriteAllText(PrefsFile, "<unity_prefs version_major=\"1\" version_minor=\"1\">\n\t" + ModePref + (value ? 1 : 3) + "</pref>\n</unity_prefs>\n");
+            }
+        }
+
+        const string ModePref = "<pref name=\"Screenmanager Fullscreen mode\" type=\"int\">";
+        static string PrefsFile => Path.Combine(Application.persistentDataPath, "prefs");
+
+        internal static void LoadMode() => _fullScreen = File.Exists(PrefsFile) && File.ReadAllText(PrefsFile).Contains(ModePref + "1<");
     }
 
     public static class ScreenCapture
