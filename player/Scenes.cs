@@ -119,28 +119,28 @@ public static class Scenes
 
 		tse_ui_Console console = new GameObject("tse_ui_Console").AddComponent<tse_ui_Console>();
 		Fill(console, single);
-		foreach (Component widget in new Component[] { console._ui_Text, console._ui_Scroll, console._ui_Input })
-			widget.transform.SetParent(console._ui.transform);
+		Hold(console._ui, console._ui_Text, console._ui_Scroll, console._ui_Input);
 		console._ui_Input.onEndEdit = console.onInputText;
 		new GameObject("ResolutionManager").AddComponent<ResolutionManager>();
 
 		// The message box's texts sit in their layout, as in the scene file, so a hidden layout hides its texts.
 		LMMessagebox msg = sm._msg;
-		foreach ((GameObject layout, Component[] parts) in new[] { (msg._notice, new Component[] { msg._notice_title, msg._notice_desc }),
-			(msg._info, new Component[] { msg._info_title, msg._info_desc, msg._info_info }),
-			(msg._photo, new Component[] { msg._photo_title, msg._photo_desc, msg._photo_info, msg._photo_Img }) })
-			foreach (Component part in parts)
-				part.transform.SetParent(layout.transform);
+		Hold(msg._notice, msg._notice_title, msg._notice_desc);
+		Hold(msg._info, msg._info_title, msg._info_desc, msg._info_info);
+		Hold(msg._photo, msg._photo_title, msg._photo_desc, msg._photo_info, msg._photo_Img);
 
 		// The store's panels hold their parts, as in the scene file, so a hidden panel hides its
 		// texts; each guide text sits on its page.
 		foreach (string panel in new[] { "_Open", "_Paper_s", "_Paper_b", "_Fan", "_Sq", "_Guide" })
+		{
+			GameObject holder = (GameObject)typeof(LMGame).GetField(panel).GetValue(sm._game);
 			foreach (FieldInfo f in typeof(LMGame).GetFields())
 				if (f.Name.StartsWith(panel + "_") && f.Name != "_Guide_Text")
 					foreach (object part in f.GetValue(sm._game) is IList list ? list : new[] { f.GetValue(sm._game) })
-						(part as GameObject ?? ((Component)part).gameObject).transform.SetParent(((GameObject)typeof(LMGame).GetField(panel).GetValue(sm._game)).transform);
+						(part as GameObject ?? ((Component)part).gameObject).transform.SetParent(holder.transform);
+		}
 		for (int i = 0; i < sm._game._Guide_Text.Count; i++)
-			sm._game._Guide_Text[i].transform.SetParent(sm._game._Guide_Page[i].transform);
+			Hold(sm._game._Guide_Page[i], sm._game._Guide_Text[i]);
 	}
 
 	static void BuildTest()
@@ -153,6 +153,13 @@ public static class Scenes
 		mask.AddComponent<AudioSource>();
 		Fill(mask.AddComponent<tse_Test_Mask>(), new Dictionary<Type, Component>());
 		new GameObject("tse_Test_Sceneload").AddComponent<tse_Test_Sceneload>();
+	}
+
+	// Parts that sit inside a holder in the scene file, so hiding the holder hides them.
+	static void Hold(GameObject holder, params Component[] parts)
+	{
+		foreach (Component part in parts)
+			part.transform.SetParent(holder.transform);
 	}
 
 	// A controller whose every state, the starting one too, is reached by the trigger of its name.
