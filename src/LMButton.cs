@@ -43,7 +43,7 @@ public class LMButton : MonoBehaviour {
 		return _active && _data.multi;
 	}
 	/// <summary>
-	/// True only once a fade-in has finished (runFadein sets _stop) while the object is still shown
+	/// True only once a fade-in has finished (runFadein or setFadeinSkip sets _stop) while the object is still shown
 	/// and the data carries button data.
 	/// </summary>
 	public bool getExStop() {
@@ -338,6 +338,7 @@ public class LMButton : MonoBehaviour {
 		// Stays active and shown; _active false marks no fade running.
 		gameObject.SetActive(true);
 		_active = false;	// 完了
+		_stop = true;
 	}
 
 	/// <summary>

@@ -199,7 +199,7 @@ public class LMText : MonoBehaviour
         {
             _textNText.text = _des_str;
         }
-        else
+        else if (_type == 0)
         {
             _textNText.text = "<color="+ _textcolor + ">" + _des_str + "</color>";
         }
@@ -1334,7 +1334,7 @@ public class LMText : MonoBehaviour
                 {
                     _textNText.text = _des_str;
                 }
-                else
+                else if (_type == 0)
                 {
                     _textNText.text = "<color=" + _textcolor + ">" + _des_str + "</color>";
                 }
@@ -1359,7 +1359,7 @@ public class LMText : MonoBehaviour
         {
             _textNText.text = _des_str;
         }
-        else
+        else if (_type == 0)
         {
             _textNText.text = "<color=" + _textcolor + ">" + _des_str + "</color>";
         }

@@ -148,6 +148,19 @@ public class ScriptTests
 		Until(() => { italicStep |= Line == $"<color={name}><i>철</i></color>"; return SM._text.getState() == 4; });
 		Assert.True(italicStep);
 		Assert.Equal($"<color={name}><i>철</i>! 좋은 이름이네.</color>", Line);
+
+		// The full-screen page 9 after page 8's compact box: its line goes to the full-screen text
+		// only, and the backlog logs it from there.
+		const string full = "가게 안이 조용해졌다.\n오늘은 손님이 많을 것 같다.";
+		Game.Do("key Space");
+		Until(() => SM._select.getState() == 2);
+		Game.Do("call tse_SceneMgr.OnSelect 1", "call tse_SceneMgr.OnSelect 1", "wait 1", "key Space", "wait 1",
+			"call tse_SceneMgr.OnButton 1", "wait 1", "key Space", "wait 2");
+		Assert.Equal(8, SM.getPage());
+		Assert.Equal(full, SM._text._textFText.text);
+		Assert.Equal("", Line);
+		Game.Do("key Space", "wheel 1");
+		Assert.Equal(full, SM._ui._log_text[4].text);
 		Game.NoErrors();
 	}
 
@@ -341,6 +354,15 @@ public class ScriptTests
 		// Entered mid-way, the scene rebuilds its background and the character still on screen.
 		Assert.Equal("bg_room", SM._backf.getSprite().name);
 		ShownImage("ch_suhee");
+
+		// Held from page 6, the skip stops at page 7's two buttons, which wait for a click.
+		Game.Do("call tse_SceneMgr.OnSelect 1", "call tse_SceneMgr.OnSelect 1", "wait 1", "hold LeftControl 4", "wait 4");
+		Assert.Equal(6, SM.getPage());
+		Assert.True(SM._buttonPool.All(b => b.gameObject.activeSelf));
+		Assert.Equal("10", Var("$아델라호감도"));
+		Game.Do("call tse_SceneMgr.OnButton 1", "wait 1");
+		Assert.Equal(7, SM.getPage());
+		Assert.Equal("102000", Var("$소지금"));
 		Game.NoErrors();
 	}
 
