@@ -49,45 +49,74 @@ public class Player
 		return found ?? throw new ArgumentException("no component " + typeName);
 	}
 
-	// One typed line; returns false once the game has quit.
+	// One typed line; returns false once the game has quit. A line the player can't carry out
+	// prints what is wrong with it and changes nothing.
 	public bool Do(string line)
 	{
 		string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0)
 			return true;
-		switch (w[0])
+		try
 		{
-			case "key": EngineHost.PressKey(Key(w[1])); break;
-			case "hold": EngineHost.HoldKey(Key(w[1]), Num(w[2])); break;
-			case "rclick": EngineHost.ReleaseMouse(1); break;
-			case "wheel": EngineHost.Scroll(Num(w[1])); break;
-			case "call": Call(w[1], w.Length > 2 ? w[2] : null); break;
-			case "set": Set(w[1], w[2]); break;
-			case "wait": EngineHost.Run(Num(w[1])); return !EngineHost.QuitRequested;
-			case "quit": Application.Quit(); return false;
-			default: tse_ui_Console console = Find<tse_ui_Console>(); Handler(() => console.onInputText(line.Trim())); break;
+			switch (w[0])
+			{
+				case "key": EngineHost.PressKey(Key(Word(w, 1, "a key name"))); break;
+				case "hold": EngineHost.HoldKey(Key(Word(w, 1, "a key name")), Num(Word(w, 2, "seconds"))); break;
+				case "rclick": EngineHost.ReleaseMouse(1); break;
+				case "wheel": EngineHost.Scroll(Num(Word(w, 1, "a number"))); break;
+				case "call": Call(Word(w, 1, "Component.Method"), w.Length > 2 ? w[2] : null); break;
+				case "set": Set(Word(w, 1, "Component.field"), w.Length > 2 ? w[2] : ""); break;
+				case "wait": EngineHost.Run(Num(Word(w, 1, "seconds"))); return !EngineHost.QuitRequested;
+				case "quit": Application.Quit(); return false;
+				default: tse_ui_Console console = Find<tse_ui_Console>(); Handler(() => console.onInputText(line.Trim())); break;
+			}
+		}
+		catch (Exception e) when (e is ArgumentException || e is FormatException)
+		{
+			Console.WriteLine("? " + e.Message);
+			return true;
 		}
 		EngineHost.Run(1f);
 		return !EngineHost.QuitRequested;
 	}
 
-	static KeyCode Key(string name) => Enum.Parse<KeyCode>(name, true);
+	static string Word(string[] w, int i, string what) => i < w.Length ? w[i] : throw new ArgumentException(w[0] + " needs " + what);
 
-	static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	static KeyCode Key(string name) => Enum.TryParse(name, true, out KeyCode key) ? key : throw new ArgumentException("no key " + name);
 
-	static object Arg(Type t, string s) => t == typeof(string) ? s : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	static float Num(string s) => float.TryParse(s, CultureInfo.InvariantCulture, out float v) ? v : throw new ArgumentException("not a number: " + s);
 
-	// What a scene button does when clicked: the public handler on the scene's component.
+	static object Arg(Type t, string s)
+	{
+		try { return t == typeof(string) ? s : Convert.ChangeType(s, t, CultureInfo.InvariantCulture); }
+		catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException) { throw new ArgumentException("not a " + t.Name + ": " + s); }
+	}
+
+	static object Field(object c, string name) =>
+		(c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? throw new ArgumentException("no field " + c.GetType().Name + "." + name)).GetValue(c);
+
+	// What a scene button does when clicked: the public handler on the scene's component. Where
+	// the scene has buttons that make this call, it runs only while one of them is on the screen
+	// and not greyed out, as only a click on it can make it.
 	static void Call(string target, string arg)
 	{
 		string[] p = target.Split('.');
 		object c = Find(p[0]);
 		// Component.field.Method: a method of the object a field holds, as a button wired to
-		// GameObject.SetActive does (`call LMGame._Guide.SetActive false`).
+		// GameObject.SetActive does (`call LMGame._Guide.SetActive false`). No button makes such
+		// a call on a button that the game shows, hides or greys.
 		if (p.Length == 3)
-			c = c.GetType().GetField(p[1]).GetValue(c);
-		MethodInfo m = c.GetType().GetMethods().First(x => x.Name == p[^1] && x.GetParameters().Length == (arg == null ? 0 : 1));
+		{
+			c = Field(c, p[1]);
+			if (Scenes.Clicks.Keys.Any(b => ReferenceEquals(b.gameObject, c) || ReferenceEquals(b, c)))
+				throw new ArgumentException("no button for " + target);
+		}
+		MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == p[^1] && x.GetParameters().Length == (arg == null ? 0 : 1))
+			?? throw new ArgumentException("no method " + target + (arg == null ? " without an argument" : " with an argument"));
 		object[] args = arg == null ? null : new[] { Arg(m.GetParameters()[0].ParameterType, arg) };
+		List<Button> buttons = Scenes.Clicks.Where(k => k.Value.Call == target && Equals(k.Value.Arg, args?[0]) && k.Value.OnPage).Select(k => k.Key).ToList();
+		if (buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy && b.interactable))
+			throw new ArgumentException("no button for " + target + (arg == null ? "" : " " + arg) + " on the screen");
 		Handler(() => m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null));
 	}
 
@@ -102,26 +131,32 @@ public class Player
 	static void Set(string target, string value)
 	{
 		string[] p = target.Split('.', '[', ']');
-		Component c = Find(p[0]);
-		object o = c.GetType().GetField(p[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c);
+		object o = Field(Find(p[0]), Word(p, 1, "a field"));
 		if (p.Length > 2 && p[2] != "")
-			o = ((IList)o)[int.Parse(p[2])];
+			o = o is IList list ? list[int.Parse(p[2])] : throw new ArgumentException(target + " is not a list");
 		if (o is InputField input)
 		{
 			input.text = value;
-			input.onEndEdit?.Invoke(value);
+			Handler(() => input.onEndEdit?.Invoke(value));
 		}
 		else if (o is Slider slider)
-			slider.value = Num(value);
+		{
+			float v = Num(value);
+			Handler(() => slider.value = v);
+		}
 		else if (o is Scrollbar bar)
-			bar.value = Num(value);
+		{
+			float v = Num(value);
+			Handler(() => bar.value = v);
+		}
 		else
 			throw new ArgumentException(target + " is not an input field, slider or scrollbar");
 	}
 
 	static string PathOf(Transform t) => t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
 
-	// What is on the screen now: active texts, shown sprites, animator states.
+	// What is on the screen now: active texts, shown sprites, animator states, and the buttons
+	// that the game shows, hides or greys, with the call each makes.
 	public Dictionary<string, string> Shown()
 	{
 		Dictionary<string, string> now = new Dictionary<string, string>();
@@ -136,6 +171,8 @@ public class Player
 					Image i when (i.overrideSprite ?? i.sprite) != null => "[" + (i.overrideSprite ?? i.sprite).name + "]",
 					SpriteRenderer r when r.sprite != null => "[" + r.sprite.name + "]",
 					Animator a when a.currentStateName != "" => "(" + a.currentStateName + ")",
+					Button b when Scenes.Clicks.TryGetValue(b, out Scenes.Click click) && click.OnPage =>
+						(b.interactable ? "" : "greyed ") + "call " + click.Call + (click.Arg == null ? "" : " " + click.Arg),
 					_ => null
 				};
 				if (v != null)
@@ -156,8 +193,12 @@ public class Player
 		foreach (string gone in _shown.Keys.Where(k => !now.ContainsKey(k)))
 			sb.AppendLine("  " + gone + " -");
 		_shown = now;
+		// The console keeps its last 100 lines, so old lines drop off its front.
 		string console = tse_GameMgr.GetInstance.GetConsoleMgr()?.getConsoleText() ?? "";
-		string added = console.StartsWith(_console) ? console.Substring(_console.Length) : console;
+		string kept = _console;
+		while (!console.StartsWith(kept))
+			kept = kept.Contains('\n') ? kept.Substring(kept.IndexOf('\n') + 1) : "";
+		string added = console.Substring(kept.Length);
 		foreach (string l in added.Split('\n', StringSplitOptions.RemoveEmptyEntries))
 			sb.AppendLine("console" + l);
 		_console = console;

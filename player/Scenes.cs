@@ -56,8 +56,18 @@ public static class Scenes
 		"LMUI._extra_cg_full", "LMUI._extra_cg_full_dlc1", "LMUI._extra_cg_full_dlc2", "LMUI._extra_cg_full_dlc3",
 	};
 
+	// The call each button that the game shows, hides or greys makes when clicked, as the scene
+	// file wires its click event; a phone entry counts only on its page of the phone.
+	public record Click(string Call, object Arg, Animator Page = null, string State = null)
+	{
+		public bool OnPage => Page == null || Page.currentStateName == State;
+	}
+
+	public static readonly Dictionary<Button, Click> Clicks = new();
+
 	public static void Register()
 	{
+		Clicks.Clear();
 		EngineHost.RegisterScene("main", BuildMain, typeof(tse_GameMgr), typeof(LMBackground), typeof(LMText), typeof(LMCursor),
 			typeof(tse_ui_Console), typeof(ResolutionManager), typeof(tse_SceneMgr));
 		EngineHost.RegisterScene("scene_test", BuildTest);
@@ -100,7 +110,8 @@ public static class Scenes
 
 		// Animator controllers the game waits on or triggers.
 		sm._intro.GetComponent<Animator>().controller = new AnimatorController("Intro start")
-			.AddTimedTransition("Intro start", "Intro idle", 1f).AddTimedTransition("Intro idle", "Intro end", 3f);
+			.AddTimedTransition("Intro start", "Intro idle", 1f).AddTimedTransition("Intro idle", "Intro end", 3f)
+			.AddTriggerTransition(AnimatorController.AnyState, "Intro end", "Intro end");
 		sm._title.GetComponent<Animator>().controller = new AnimatorController("Title On")
 			.AddTriggerTransition(AnimatorController.AnyState, "Off", "Title Off");
 		sm._ui.GetComponent<Animator>().controller = Triggers("Close", "Open", "Save_Tab", "Load_Tab", "Log_Tab", "Setting_Tab", "Extra_Tab", "Help_Tab", "Save_Fast");
@@ -141,6 +152,41 @@ public static class Scenes
 		}
 		for (int i = 0; i < sm._game._Guide_Text.Count; i++)
 			Hold(sm._game._Guide_Page[i], sm._game._Guide_Text[i]);
+
+		// Each store visitor holds its picture and quest mark; visitors 2-10 hold a chat bubble
+		// with its text.
+		LMGame game = sm._game;
+		for (int i = 0; i < game._Shop_Char_Node.Count; i++)
+			Hold(game._Shop_Char_Node[i], game._Shop_Char_Img[i]);
+		for (int i = 0; i < game._Shop_Char_Quest.Count; i++)
+			Hold(game._Shop_Char_Node[i], game._Shop_Char_Quest[i]);
+		for (int i = 0; i < game._Shop_Char_Chat.Count; i++)
+		{
+			game._Shop_Char_Chat[i].transform.SetParent(game._Shop_Char_Node[i + 2].transform);
+			Hold(game._Shop_Char_Chat[i], game._Shop_Char_Chat_Text[i]);
+		}
+
+		// The "new" marks of the phone and the store menu: a badge image each.
+		Sprite badge = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), new Vector2(0, 0));
+		badge.name = "new";
+		foreach (GameObject mark in phone._Main_New.Concat(game._Shop_Menu_new).Concat(game._Shop_Edit_new)
+			.Append(phone._Msg_Char_New1).Append(phone._Msg_Char_New2).Append(phone._Msg_Char_New3))
+			mark.AddComponent<Image>().sprite = badge;
+
+		// The buttons that the game shows, hides or greys, and the calls they make.
+		Clicks[sm._title._btn_Art.AddComponent<Button>()] = new Click("LMTitle.onBtn", 0);
+		Clicks[sm._title._btn_Dlc1.AddComponent<Button>()] = new Click("LMTitle.setBtn", 1);
+		Clicks[sm._title._btn_Dlc2.AddComponent<Button>()] = new Click("LMTitle.setBtn", 2);
+		Clicks[sm._title._btn_Dlc3.AddComponent<Button>()] = new Click("LMTitle.setBtn", 3);
+		Clicks[msg._yes] = new Click("tse_SceneMgr.onMsgYes", null);
+		Clicks[msg._ok] = new Click("tse_SceneMgr.onMsgYes", null);
+		Clicks[msg._no] = new Click("tse_SceneMgr.onMsgNo", null);
+		for (int i = 0; i < game._Shop_Slot_btn.Count; i++)
+			Clicks[game._Shop_Slot_btn[i]] = new Click("LMGame.OnClickShop", i);
+		Clicks[game._Shop_All_btn] = new Click("LMGame.OnClickShop", 999);
+		foreach ((List<Button> entries, string page) in new[] { (phone._Act_Node, "Phone_Action"), (phone._Present_Node, "Phone_Present"), (phone._Quest_Node, "Phone_Quest") })
+			for (int i = 0; i < entries.Count; i++)
+				Clicks[entries[i]] = new Click("LMGame.OnClickPhone", i, game._Ani_Phone, page);
 	}
 
 	static void BuildTest()

@@ -1,6 +1,7 @@
 // Boots the game the way the player does, for the tests.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -36,13 +37,26 @@ public static class Game
 	}
 
 	// From boot through the intro to the title.
-	public static Player Title(bool keepSave = false)
+	public static Player Title(bool keepSave = false, string dataPath = null)
 	{
-		Boot("main", keepSave);
+		Boot("main", keepSave, dataPath);
 		for (int i = 0; i < 20 && SM.getScene() != "title"; i++)
 			EngineHost.Run(0.5f);
 		Assert.Equal("title", SM.getScene());
 		return Player;
+	}
+
+	// A data folder with an empty pack of the chapter installed beside it (dlcN/some_dlcN),
+	// outside the save folder.
+	public static string Pack(int dlc)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "store-novel-pack" + dlc + "-" + Environment.ProcessId);
+		Directory.CreateDirectory(Path.Combine(dir, "data"));
+		Directory.CreateDirectory(Path.Combine(dir, "dlc" + dlc));
+		string pack = Path.Combine(dir, "dlc" + dlc, "some_dlc" + dlc);
+		if (!File.Exists(pack))
+			ZipFile.Open(pack, ZipArchiveMode.Create).Dispose();
+		return Path.Combine(dir, "data");
 	}
 
 	public static void NoErrors() => Assert.Empty(EngineHost.Exceptions);

@@ -1,7 +1,6 @@
 // Issue 10 (J26-J34): save and load slots, settings and play time in init.tss, unlock records in
 // data.tss, the gallery and replay, screen capture, full screen / window.
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -104,15 +103,7 @@ public class SaveTests
 	[InlineData(6)] // Traditional Chinese: "… / 艾德菈 After"
 	public void LoadOfAnAfterStorySaveIsRefusedWhenItsPackIsMissing(int language)
 	{
-		if (Directory.Exists(Game.Save))
-			Directory.Delete(Game.Save, true);
-		string data = Path.Combine(Game.Save, "install", "data");
-		Directory.CreateDirectory(data);
-		Directory.CreateDirectory(Path.Combine(Game.Save, "install", "dlc1"));
-		ZipFile.Open(Path.Combine(Game.Save, "install", "dlc1", "some_dlc1"), ZipArchiveMode.Create).Dispose();
-		Game.Boot(keepSave: true, dataPath: data);
-		for (int i = 0; i < 20 && Game.SM.getScene() != "title"; i++)
-			EngineHost.Run(0.5f);
+		Game.Title(dataPath: Game.Pack(1));
 		Game.Do("call LMUI.setTrigger Setting_Tab", "call LMUI.OnSettingBtn " + language, "key Escape", "call LMTitle.setBtn 1", "call LMTitle.setTrigger Off");
 		Assert.Equal("01", Game.SM.getScene());
 		Game.Do("key S", "call LMUI.OnSaveBtn 1", "call tse_SceneMgr.onMsgYes", "key Escape");

@@ -121,6 +121,18 @@ public class StartTests : IDisposable
 		Game.NoErrors();
 	}
 
+	// Without its pack a chapter has no button on the title, so the click can't be made: the new
+	// game starts.
+	[Fact]
+	public void AChapterWithoutItsPackCantBeStartedFromTheTitle()
+	{
+		Game.Title();
+		Game.Do("call LMTitle.setBtn 2", "call LMTitle.setTrigger Off");
+		Assert.Equal("1-01", SM.getScene());
+		Assert.Equal(0, Var("$dlc"));
+		Game.NoErrors();
+	}
+
 	[Fact]
 	public void DlcPacksShowTheirButtonsAndLoadTheirAssets()
 	{

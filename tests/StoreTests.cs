@@ -11,10 +11,11 @@ public class StoreTests
 	static int Var(string name) => Game.DB.GetVarInt(name);
 	static string Sys(string key) => Game.DB.GetSytemStr(key);
 
-	// A new game of chapter dlc (0 = the base game), then the hub through the console.
+	// A new game of chapter dlc (0 = the base game; a chapter with its pack installed), then the
+	// hub through the console.
 	static void Hub(int dlc = 0)
 	{
-		Game.Title();
+		Game.Title(dataPath: dlc == 0 ? null : Game.Pack(dlc));
 		Game.Do("call LMTitle.setBtn " + dlc, "call LMTitle.setTrigger Off", "xotldkakstp", "scene game");
 		Assert.Equal("game", Game.SM.getScene());
 	}
