@@ -179,7 +179,7 @@ public static class Scenes
 		Clicks[sm._title._btn_Dlc2.AddComponent<Button>()] = new Click("LMTitle.setBtn", 2);
 		Clicks[sm._title._btn_Dlc3.AddComponent<Button>()] = new Click("LMTitle.setBtn", 3);
 		Clicks[msg._yes] = new Click("tse_SceneMgr.onMsgYes", null);
-		Clicks[msg._ok] = new Click("tse_SceneMgr.onMsgYes", null);
+		Clicks[msg._ok] = new Click("tse_SceneMgr.onMsgNo", null);
 		Clicks[msg._no] = new Click("tse_SceneMgr.onMsgNo", null);
 		for (int i = 0; i < game._Shop_Slot_btn.Count; i++)
 			Clicks[game._Shop_Slot_btn[i]] = new Click("LMGame.OnClickShop", i);

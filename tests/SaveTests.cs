@@ -112,7 +112,7 @@ public class SaveTests
 		NextStart(); // without the pack
 		Game.Do("key L", "call LMUI.OnLoadBtn 1");
 		Assert.Equal(32, Msg());
-		Game.Do("call tse_SceneMgr.onMsgYes");
+		Game.Do("call tse_SceneMgr.onMsgNo");
 		Assert.Equal("title", Game.SM.getScene());
 		Game.NoErrors();
 	}
@@ -175,7 +175,7 @@ public class SaveTests
 
 		Game.Do("call LMUI.OnMenuBtn 2", "call LMUI.OnMenuBtn 5");
 		Assert.Equal(27, Msg());
-		Game.Do("call tse_SceneMgr.onMsgYes", "clear scene", "call LMUI.OnMenuBtn 5");
+		Game.Do("call tse_SceneMgr.onMsgNo", "clear scene", "call LMUI.OnMenuBtn 5");
 		Assert.True(UI._extra_object[3].activeSelf);
 		Assert.Equal(Game.DB.GetSytemStr("save_1"), UI._extra_voice[0]._text.text);
 		Game.NoErrors();

@@ -221,7 +221,7 @@ public class StoreTests
 		Assert.Equal(Game.DB.GetGMQuest(1).name, Phone._Quest_Obj[0]._name.text);
 		Game.Do("call LMGame.OnClickPhone 0");
 		Assert.Equal(19, Msg());                                           // not done yet: to the promotions
-		Game.Do("call tse_SceneMgr.onMsgYes");
+		Game.Do("call tse_SceneMgr.onMsgNo");
 		Assert.True(G._Shop_Slot_btn[0].gameObject.activeSelf);
 		Stock(1);
 		Game.Do("call LMGame.OnSetShop 2", "call LMGame.OnClickShop 0", "call tse_SceneMgr.onMsgYes");
