@@ -47,15 +47,6 @@ public class StartTests : IDisposable
 		throw new DirectoryNotFoundException("src/");
 	}
 
-	// Game.Title with a data path: boot, then the intro runs to the title.
-	static void TitleAt(string dataPath)
-	{
-		Game.Boot(dataPath: dataPath);
-		for (int i = 0; i < 20 && SM.getScene() != "title"; i++)
-			EngineHost.Run(0.5f);
-		Assert.Equal("title", SM.getScene());
-	}
-
 	static string Text(Text t) => t.gameObject.activeInHierarchy ? t.text : null;
 	static string Back() => SM._backf.GetComponent<SpriteRenderer>().sprite?.name;
 	static int Var(string name) => Game.DB.GetVarInt(name);
@@ -86,7 +77,7 @@ public class StartTests : IDisposable
 	[InlineData(3, "dlc3_01", "$편수희호감도", 100, "ecg_dlc03_01")]
 	public void TitleButtonStartsTheGameOrItsChapter(int btn, string scene, string love, int value, string back)
 	{
-		TitleAt(GameDir((1, new[] { "ecg_dlc_01.png" }), (2, new[] { "ecg_dlc02_02.png" }), (3, new[] { "ecg_dlc03_01.png" })));
+		Game.Title(dataPath: GameDir((1, new[] { "ecg_dlc_01.png" }), (2, new[] { "ecg_dlc02_02.png" }), (3, new[] { "ecg_dlc03_01.png" })));
 		GameObject[] chapters = { SM._title._btn_Art, SM._title._btn_Dlc1, SM._title._btn_Dlc2, SM._title._btn_Dlc3 };
 		Assert.True(btn == 0 || chapters[btn].activeSelf);
 		Game.Do("money 10000000");
@@ -110,7 +101,7 @@ public class StartTests : IDisposable
 	[InlineData(2, 10000000, 0, 10, 10)]
 	public void ClearedEndingsGiveTheirStartBonus(int btn, int store, int dlc1Bonus, int fanRate, int dlc2Bonus)
 	{
-		TitleAt(GameDir((1, new[] { "ecg_dlc_01.png" }), (2, new[] { "ecg_dlc02_02.png" })));
+		Game.Title(dataPath: GameDir((1, new[] { "ecg_dlc_01.png" }), (2, new[] { "ecg_dlc02_02.png" })));
 		Game.Do("clear scene", "clear scene_dlc1", "clear scene_dlc2", "call LMTitle.setBtn " + btn, "call LMTitle.setTrigger Off");
 		Assert.Equal(store, Var("$편의점자금"));
 		Assert.Equal(store - 10000000, Var("$편수희보너스"));
@@ -136,7 +127,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void DlcPacksShowTheirButtonsAndLoadTheirAssets()
 	{
-		TitleAt(GameDir((1, new[] { "d_001.wav", "staff_dlc1.mp4", "a_001.wav", "pack_1.png" }), (3, new[] { "pack_3.png" })));
+		Game.Title(dataPath: GameDir((1, new[] { "d_001.wav", "staff_dlc1.mp4", "a_001.wav", "pack_1.png" }), (3, new[] { "pack_3.png" })));
 		LMTitle title = SM._title;
 		Assert.True(title._btn_Dlc1.activeSelf);
 		Assert.False(title._btn_Dlc2.activeSelf);
