@@ -293,6 +293,12 @@ public class LMButton : MonoBehaviour {
 			_image.transform.localPosition = new Vector3(pos_x, pos_y, pos_z);
 			_image.transform.localEulerAngles = new Vector3(0.0f, 0.0f, rotate);
 
+			if (coFadein != null) {
+				StopCoroutine(coFadein);
+			}
+			if (coFadeout != null) {
+				StopCoroutine(coFadeout);
+			}
 			_active = true;
 			gameObject.SetActive(true);
 			coFadein = runFadein();
@@ -335,6 +341,7 @@ public class LMButton : MonoBehaviour {
 
 		_image.transform.localScale = new Vector3(scale_x, scale_y, 1.0f);
 		_image.transform.localPosition = new Vector3(pos_x, pos_y, pos_z);
+		_image.transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
 		// Stays active and shown; _active false marks no fade running.
 		gameObject.SetActive(true);
 		_active = false;	// 完了
@@ -350,9 +357,10 @@ public class LMButton : MonoBehaviour {
 		if (data != null && data.fadeType == "reserved") {
 			return;
 		}
-		// Skipping only hides the object; scale, position and alpha are left as they were.
+		// Skipping hides the object and ends its fade; scale, position and alpha are left as they were.
 		if ( skip ) {
 			gameObject.SetActive(false);
+			_active = false;
 		}
 		else {
 			_data = data;

@@ -184,15 +184,20 @@ public class ScriptTests
 	}
 
 	[Theory]
-	[InlineData(0, 6, "11", "101000")]
-	[InlineData(1, 7, "10", "102000")]
-	public void ImageButtonsHoldThePageUntilClicked(int button, int page, string liking, string money)
+	[InlineData(0, 6, "11", "101000", "3")]
+	[InlineData(1, 7, "10", "102000", "3")]
+	// Clicked while the buttons still fade in, the jump plays its page all the same.
+	[InlineData(1, 7, "10", "102000", "0.1")]
+	public void ImageButtonsHoldThePageUntilClicked(int button, int page, string liking, string money, string wait)
 	{
 		NewGame();
 		SkipToChoice();
-		Game.Do("call tse_SceneMgr.OnSelect 0", "call tse_SceneMgr.OnSelect 0", "wait 3");
+		Game.Do("call tse_SceneMgr.OnSelect 0");
+		SM.OnSelect(0);
+		Game.Do("wait " + wait);
 		Assert.Equal(6, SM.getPage());
 		Assert.True(SM._buttonPool.All(b => b.gameObject.activeSelf));
+		Assert.Equal(wait != "3", SM._buttonPool[button].getFadeActive());
 		Assert.Equal("", Line);
 		Game.Do($"call tse_SceneMgr.OnButton {button}", "wait 1");
 		Assert.Equal(page, SM.getPage());
