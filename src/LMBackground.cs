@@ -427,6 +427,7 @@ public class LMBackground : MonoBehaviour
 		float rotate = 0;
 
 		_render.color = new UnityEngine.Color( _r,_g,_b,1.0f);
+		_render.material.SetFloat( "_AlphaMask",0.0f );
 		_render.transform.localScale = new Vector3( scale_x, scale_y , 1.0f);
 		_render.transform.localPosition = new Vector3( pos_x, pos_y, pos_z);
 		_render.transform.localEulerAngles = new Vector3( 0.0f,0.0f,rotate);

@@ -415,8 +415,8 @@ public class LMImage : MonoBehaviour
 		red /= 255f;
 		green /= 255f;
 		blue /= 255f;
-		// Mask transitions start at alpha 0 in color, and the mask drives the reveal. "fade"
-		// starts with the mask fully set and ramps alpha instead.
+		// Mask transitions start at alpha 0 in color, raised to 1 on the first frame, and the mask
+		// drives the reveal. "fade" starts with the mask fully set and ramps alpha instead.
 		if (_data.fadeType == "none")
 		{
 			alpha = 1f;
@@ -536,6 +536,7 @@ public class LMImage : MonoBehaviour
 		green /= 255f;
 		blue /= 255f;
 		_render.color = new Color(red, green, blue, alpha);
+		_render.material.SetFloat("_AlphaMask", 0f);
 		float scaleX = (float)_data.width / _src_width * _lm_scale * (float)_src_invert_w;
 		float scaleY = (float)_data.height / _src_height * _lm_scale * (float)_src_invert_h;
 		float x = ((float)data.x + (float)(data.width / 2) - 640f) * _lm_scale / 100f;
@@ -731,6 +732,7 @@ public class LMImage : MonoBehaviour
 			}
 			else
 			{
+				_render.color = new Color(_render.color.r, _render.color.g, _render.color.b, 1f);
 				_render.material.SetFloat("_AlphaMask", 1f - per);
 			}
 			if (_data.fadeEffect != null)

@@ -260,9 +260,9 @@ public class LMText : MonoBehaviour
                 strs[i] += str3;
             }
             // Pieces after the first begin right after an inserted value. A vowel ending (end ==
-            // 0) takes 는/가/를, and a consonant ending takes 은/이/을. When end stays -1, nothing is
-            // swapped.
-            if (i > 0 && end > -1)
+            // 0) takes 는/가/를, and a consonant ending takes 은/이/을. When end stays -1, or the
+            // piece is empty because the value ends the line, nothing is swapped.
+            if (i > 0 && end > -1 && strs[i] != "")
             {
                 if (strs[i].Substring(0, 1) == "은" && end == 0)
                 {
@@ -432,7 +432,7 @@ public class LMText : MonoBehaviour
                         }
                         _head_str += arr_message[i];
                     }
-                    for (g = 0; g < i; g++)
+                    for (g = t; g < i; g++)
                     {
                         t++;
                     }
@@ -654,13 +654,13 @@ public class LMText : MonoBehaviour
         // Removes trailing spaces and up to four trailing "#p" breaks. These would otherwise leave
         // empty rows at the end of the line.
         _data.text = _data.text.TrimEnd(' ');
-        _data.text = _data.text.TrimEnd('p');
+        _data.text = _data.text.EndsWith("#p") ? _data.text.Remove(_data.text.Length - 1) : _data.text;
         _data.text = _data.text.TrimEnd('#');
-        _data.text = _data.text.TrimEnd('p');
+        _data.text = _data.text.EndsWith("#p") ? _data.text.Remove(_data.text.Length - 1) : _data.text;
         _data.text = _data.text.TrimEnd('#');
-        _data.text = _data.text.TrimEnd('p');
+        _data.text = _data.text.EndsWith("#p") ? _data.text.Remove(_data.text.Length - 1) : _data.text;
         _data.text = _data.text.TrimEnd('#');
-        _data.text = _data.text.TrimEnd('p');
+        _data.text = _data.text.EndsWith("#p") ? _data.text.Remove(_data.text.Length - 1) : _data.text;
         _data.text = _data.text.TrimEnd('#');
 
         float b_r = _data.bgColor.r;

@@ -138,6 +138,12 @@ public class ScriptTests
 		Assert.NotEqual(a0, cursor.color.a);
 		Assert.NotEqual(r0, cursor.transform.localEulerAngles.z);
 
+		// A line may end with a variable, and its name tag may follow another tag.
+		SM._text.setFadein(new tse_DataMgr.ContentData { height = 220, text = "#1;#t=아델라;또 봐요#0; $이름;" }, false);
+		SM._text.setTextin(true, 0);
+		Assert.Equal("아델라", SM._text._textNHead.text);
+		Assert.Equal($"<color={Game.DB.GetNameColor("아델라")}><color={Game.DB.GetNameColor("c1")}>또 봐요</color> 편식</color>", Line);
+
 		// A name in brackets is typed in italics: "[철]" becomes <i>철</i>, and the typing shows it
 		// with the italic still open before it goes on.
 		Game.Do("key Space", "key Space");
@@ -287,6 +293,17 @@ public class ScriptTests
 		Assert.True(SM._backf.getFadeActive());
 		Assert.StartsWith("circle2", SM._backf.GetComponent<SpriteRenderer>().material.name);
 		Assert.Equal("bg_room", SM._backb.getSprite()?.name);
+		// The character comes in behind its own circle mask, shown while the mask opens; a skip that
+		// brings both in again opens both masks whole.
+		LMImage adela = null;
+		Until(() => (adela = SM._imagePool.FirstOrDefault(i => i.getFadeActive())) != null);
+		Game.Do("wait 0.1");
+		SpriteRenderer image = adela.GetComponent<SpriteRenderer>(), back = SM._backf.GetComponent<SpriteRenderer>();
+		Assert.Equal(1f, image.color.a);
+		Assert.InRange(image.material.GetFloat("_AlphaMask"), 0.1f, 0.9f);
+		SM._backf.setFadein(new tse_DataMgr.BGData { name = "cg_bg", fadeType = "circle", time = 800 }, true);
+		adela.setFadein(new tse_DataMgr.ImageData { name = "ch_adela", x = 340, width = 600, height = 720, fadeType = "circle", time = 500 }, true, 0);
+		Assert.Equal((0f, 0f), (back.material.GetFloat("_AlphaMask"), image.material.GetFloat("_AlphaMask")));
 		Until(() => !SM._backf.getFadeActive());
 		Until(() => SM._text.getState() == 4);
 		Assert.StartsWith("circle2", ShownImage("ch_adela").GetComponent<SpriteRenderer>().material.name);
