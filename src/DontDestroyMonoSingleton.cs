@@ -18,12 +18,12 @@ public abstract class DontDestroyMonoSingleton<T>: MonoBehaviour where T:MonoBeh
             instance = FindObjectOfType(typeof(T)) as T;
             if (instance == null)
             {
-                // A new object is made and kept across scene loads only when none is found. An
-                // instance placed in a scene is not marked DontDestroyOnLoad here.
+                // A new object is made only when none is found. Either way the instance is kept
+                // across scene loads.
                 GameObject obj = new GameObject(typeof(T).Name);
                 instance = obj.AddComponent(typeof(T)) as T;
-                DontDestroyOnLoad(obj);
             }
+            DontDestroyOnLoad(instance.gameObject);
             return instance;
         }
     }

@@ -720,15 +720,15 @@ public class LMGame : MonoBehaviour
             {
                 _Shop_Slot_ID[j] = 0;
                 _Shop_Slot_obj[j]._name.text = "???";
-                if (j == 0) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_1");
-                if (j == 1) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_2");
-                if (j == 2) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_3");
-                if (j == 3) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_4");
-                if (j == 4) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_5");
-                if (j == 5) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_6");
-                if (j == 6) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_7");
-                if (j == 7) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_8");
-                if (j == 8) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_9");
+                if (i == 1) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_1");
+                if (i == 2) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_2");
+                if (i == 3) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_3");
+                if (i == 4) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_4");
+                if (i == 5) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_5");
+                if (i == 6) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_6");
+                if (i == 7) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_7");
+                if (i == 8) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_8");
+                if (i == 9) _Shop_Slot_obj[j]._money.text = _db.GetSytemStr("game_9");
                 _Shop_Slot_obj[j]._text.text = "";
                 _Shop_Slot_obj[j]._image.gameObject.SetActive(false);
                 _Shop_Slot_obj[j]._sale.gameObject.SetActive(false);

@@ -928,7 +928,7 @@ public class LMSave
         tIItem = new LMItem(); tIItem._type = "cg_dlc2"; tIItem._id = 5; tIItem._check = "#ecg_dlc02_05#"; tIItem._source = "ecg_dlc02_05"; _item.Add(tIItem);
         tIItem = new LMItem(); tIItem._type = "cg_dlc2"; tIItem._id = 6; tIItem._check = "#ecg_dlc02_07#"; tIItem._source = "ecg_dlc02_07"; _item.Add(tIItem);
         _cg_dlc2_count = _item.Count;
-        tIItem = new LMItem(); tIItem._type = "in_dlc2"; tIItem._name = "썸썸 편의점은 <color='#ff0000'>[ 행동하기 ]</color>를 통해 이야기를 진행합니다.\n<color='#ff0000'>[ 행동하기 ]</color>를 눌러 다음 이벤트를 진행하세요."; tIItem._check = "$dlc==1##$day==1"; _item.Add(tIItem);
+        tIItem = new LMItem(); tIItem._type = "in_dlc2"; tIItem._name = "썸썸 편의점은 <color='#ff0000'>[ 행동하기 ]</color>를 통해 이야기를 진행합니다.\n<color='#ff0000'>[ 행동하기 ]</color>를 눌러 다음 이벤트를 진행하세요."; tIItem._check = "$dlc==2##$day==1"; _item.Add(tIItem);
         _in_dlc2_count = _item.Count;
 
         tIItem = new LMItem(); tIItem._type = "ep_dlc3"; tIItem._id = 1; tIItem._data = 158; tIItem._name = _db.GetGMEvent(tIItem._data).name; tIItem._scene = "dlc3_01"; tIItem._page = 1; tIItem._check = "#dlc3_01#1#"; _item.Add(tIItem);
@@ -963,7 +963,7 @@ public class LMSave
         tIItem = new LMItem(); tIItem._type = "cg_dlc3"; tIItem._id = 5; tIItem._check = "#ecg_dlc03_06_01#ecg_dlc03_06_02#ecg_dlc03_06_03#"; tIItem._source = "ecg_dlc03_06_01#ecg_dlc03_06_02#ecg_dlc03_06_03"; _item.Add(tIItem);
         tIItem = new LMItem(); tIItem._type = "cg_dlc3"; tIItem._id = 6; tIItem._check = "#ecg_dlc03_03#"; tIItem._source = "ecg_dlc03_03"; _item.Add(tIItem);
         _cg_dlc3_count = _item.Count;
-        tIItem = new LMItem(); tIItem._type = "in_dlc3"; tIItem._name = "썸썸 편의점은 <color='#ff0000'>[ 행동하기 ]</color>를 통해 이야기를 진행합니다.\n<color='#ff0000'>[ 행동하기 ]</color>를 눌러 다음 이벤트를 진행하세요."; tIItem._check = "$dlc==1##$day==1"; _item.Add(tIItem);
+        tIItem = new LMItem(); tIItem._type = "in_dlc3"; tIItem._name = "썸썸 편의점은 <color='#ff0000'>[ 행동하기 ]</color>를 통해 이야기를 진행합니다.\n<color='#ff0000'>[ 행동하기 ]</color>를 눌러 다음 이벤트를 진행하세요."; tIItem._check = "$dlc==3##$day==1"; _item.Add(tIItem);
         _in_dlc3_count = _item.Count;
     }
     /// <summary>

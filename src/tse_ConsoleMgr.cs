@@ -79,6 +79,7 @@ public class tse_ConsoleMgr : MonoBehaviour
 						// A space splits the command into words, so a double space gives an empty
 						// word and a different word count.
 						string[] source = str.Split (' ');
+						int iNum;
 
 						 if(_debug){
 
@@ -93,11 +94,10 @@ public class tse_ConsoleMgr : MonoBehaviour
 						//page
 						if (source [0] == "page" && source.Length == 1) {
 								txt_result = " " + sm.getPage ().ToString () + " / "+ sm.getPageCount().ToString() + "\n";
-						} else if (source [0] == "page" && source.Length == 2) {
+						} else if (source [0] == "page" && source.Length == 2 && int.TryParse (source [1], out iNum)) {
 								txt_result = " ok \n";
-								// int.Parse throws on input that is not a number, and the rest of
-								// this command is skipped.
-								sm.setScenePage (sm.getScene (), int.Parse (source [1]));
+								// A page that is not a number is ignored like an unknown command.
+								sm.setScenePage (sm.getScene (), iNum);
 						}
 						//scene
 						if (source [0] == "scene" && source.Length == 1) {
@@ -105,9 +105,9 @@ public class tse_ConsoleMgr : MonoBehaviour
 						} else if (source [0] == "scene" && source.Length == 2) {
 								txt_result = " ok \n";
 								sm.setScenePage (source [1], 0);
-						} else if (source [0] == "scene" && source.Length == 3) {
+						} else if (source [0] == "scene" && source.Length == 3 && int.TryParse (source [2], out iNum)) {
 								txt_result = " ok \n";
-								sm.setScenePage (source [1], int.Parse (source [2]));
+								sm.setScenePage (source [1], iNum);
 						}
 						//test
 						if (source [0] == "test") {
@@ -197,9 +197,9 @@ public class tse_ConsoleMgr : MonoBehaviour
 								sm.CaptureScreen ();
 						}
 
-						if (source [0] == "save" && source.Length == 2 ) {
+						if (source [0] == "save" && source.Length == 2 && int.TryParse (source [1], out iNum)) {
 								_pUI.onCloseBtn();
-								sm.saveData(int.Parse(source[1]));
+								sm.saveData(iNum);
 						}
 						}
 

@@ -2449,11 +2449,11 @@ public class tse_DataMgr : MonoBehaviour
                 strCompare = strCal.Substring(i + 1, j - i - 1);
                 if (iState == 0)
                 {
-                    bResult = GMIfOne(strCompare);
+                    bResult = GMIf(strCompare);
                 }
                 if (iState == 1)
                 {
-                    if (GMIfOne(strCompare) == true)
+                    if (GMIf(strCompare) == true)
                     {
                         if (bResult == true)
                         {
@@ -2467,7 +2467,7 @@ public class tse_DataMgr : MonoBehaviour
                 }
                 if (iState == 2)
                 {
-                    if (GMIfOne(strCompare) == true || bResult == true)
+                    if (GMIf(strCompare) == true || bResult == true)
                     {
                         bResult = true;
                     }
@@ -2578,11 +2578,6 @@ public class tse_DataMgr : MonoBehaviour
             iState = 5;
             _temp = strCal.Split(new string[] { "<" }, System.StringSplitOptions.None);
         }
-        else if (strCal.IndexOf("=") > -1)
-        {
-            iState = 0;
-            _temp = strCal.Split(new string[] { "=" }, System.StringSplitOptions.None);
-        }
         else if (strCal.IndexOf("&gt;=") > -1)
         {
             iState = 2;
@@ -2592,6 +2587,11 @@ public class tse_DataMgr : MonoBehaviour
         {
             iState = 3;
             _temp = strCal.Split(new string[] { "&lt;=" }, System.StringSplitOptions.None);
+        }
+        else if (strCal.IndexOf("=") > -1)
+        {
+            iState = 0;
+            _temp = strCal.Split(new string[] { "=" }, System.StringSplitOptions.None);
         }
         else if (strCal.IndexOf("&gt;") > -1)
         {

@@ -2605,8 +2605,8 @@ public class tse_SceneMgr : MonoBehaviour
 
     /// <summary>
     /// Screenshot coroutine for both plain capture and slot saves. The texture returned by
-    /// CaptureScreenshotAsTexture is destroyed on both paths after encoding; the resized texture is
-    /// not.
+    /// CaptureScreenshotAsTexture is destroyed on both paths after encoding, and the resized
+    /// texture right after it is encoded.
     /// </summary>
     private IEnumerator CaptureScreenCo(int iID)
     {
@@ -2620,7 +2620,9 @@ public class tse_SceneMgr : MonoBehaviour
 
         // Save slot thumbnails are always 388x220, about 16:9, which is why ResizeTexture crops to
         // that ratio first.
-        byte[] bytes = ResizeTexture(tex, 388, 220).EncodeToPNG();
+        Texture2D thumb = ResizeTexture(tex, 388, 220);
+        byte[] bytes = thumb.EncodeToPNG();
+        Destroy(thumb);
 
         // A negative id writes a single shared capture.png and does not touch any save node. A
         // non-negative id writes "<id>.png", stores the save node, and brings the UI back on the

@@ -139,6 +139,8 @@ public class DataRulesTests
 	[InlineData("$day==1#($day==1)", true)]
 	[InlineData("$day==2|($day==1)", true)]
 	[InlineData("($day==1)#$money>=100000", true)]
+	[InlineData("($day==2|$day==1)#$money>99999", true)]   // a group is a whole condition
+	[InlineData("$day==2|($day==1#$money>99999)", true)]
 	[InlineData("$day==1# $day==1", false)]
 	[InlineData("$event==2", false)]
 	[InlineData("$eventnot==2", true)]
