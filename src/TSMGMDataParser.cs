@@ -31,7 +31,7 @@ public class TSMGMDataParser : ITSMDataParser
         {
             // If neither the file nor the resource exists, the cast gives null and reading .text
             // throws.
-            textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + xmlFile) as TextAsset;
+            textAsset = Resources.Load(LMUtil.strLMFolder + "/" + xmlFile) as TextAsset;
         }
         str = textAsset.text;
         // Every && is rewritten to ## before parsing, because a bare & is not valid in XML text
@@ -109,7 +109,7 @@ public class TSMGMDataParser : ITSMDataParser
         }
         else
         {
-            textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + strFile) as TextAsset;
+            textAsset = Resources.Load(LMUtil.strLMFolder + "/" + strFile) as TextAsset;
         }
         str = textAsset.text;
         str = str.Replace("&&", "##");
@@ -620,19 +620,19 @@ public class TSMGMDataParser : ITSMDataParser
             try {
                 // FileShare.ReadWrite lets the file be read while another program still has it
                 // open for writing.
-                str = new System.IO.StreamReader(System.IO.File.Open(strFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)).ReadToEnd();
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(System.IO.File.Open(strFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))) { str = sr.ReadToEnd(); }
             } catch (Exception e) {
                 bNormal = false;
                 Debug.Log(e.ToString());
 
-                TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + csvFile) as TextAsset;
+                TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "/" + csvFile) as TextAsset;
                 if (_textAsset == null) { return false; }
 
                 str = _textAsset.text;
             }
         } else
         {
-            TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + csvFile) as TextAsset;
+            TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "/" + csvFile) as TextAsset;
             if (_textAsset == null) { return false; }
 
             str = _textAsset.text;
@@ -696,21 +696,21 @@ public class TSMGMDataParser : ITSMDataParser
         {
             try
             {
-                str = new System.IO.StreamReader(System.IO.File.Open(strFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)).ReadToEnd();
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(System.IO.File.Open(strFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))) { str = sr.ReadToEnd(); }
 
             } catch (Exception e)
             {
                 bNormal = false;
                 Debug.Log(e.ToString());
 
-                TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + csvFile) as TextAsset;
+                TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "/" + csvFile) as TextAsset;
                 if (_textAsset == null) { return false; }
 
                 str = _textAsset.text;
             }
         } else
         {
-            TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "\\" + csvFile) as TextAsset;
+            TextAsset _textAsset = Resources.Load(LMUtil.strLMFolder + "/" + csvFile) as TextAsset;
             if (_textAsset == null) { return false; }
 
             str = _textAsset.text;
@@ -782,7 +782,8 @@ public class TSMGMDataParser : ITSMDataParser
                     // Once no commas are left, nothing remains to protect, so the scan ends even
                     // if a quote is still open.
                     if (num1 == -1) { break; }
-                    if (num1 < num2)
+                    // With no closing quote (num2 is -1) the quoted field runs to the end of the line.
+                    if (num1 < num2 || num2 == -1)
                     {
                         // Swaps the embedded comma for a three-backtick marker. The string keeps
                         // growing by two characters per swap, and num moves past the marker's
@@ -1180,6 +1181,7 @@ public class TSMGMDataParser : ITSMDataParser
                 if (!CheckLanguage(_header[i], _lang))
                 {
                     if (_header[i] == "id") { int.TryParse(words[i], out num); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out num2); }
                     if (_header[i] == "name") { str1 = words[i]; }
                     if (CheckGet(_header[i])) { str2 = words[i]; }
                 }
@@ -1189,9 +1191,8 @@ public class TSMGMDataParser : ITSMDataParser
             if (gm == null) {
                 gm = new tse_DataMgr.GMPromotion();
                 gm.id = num;
-                // num2 is never read from a column in this method, so a newly created promotion
-                // always gets store 0. The real store value comes only from the XML attribute or a
-                // later write.
+                // The store comes from the sid column, as the XML's store attribute, and is only
+                // applied when the record is first created.
                 gm.store = num2;
                 _db.SetGMPromotion(gm.id, gm);
             }
@@ -1325,10 +1326,8 @@ public class TSMGMDataParser : ITSMDataParser
             if (str2 == "line" && str1 == "") { int.TryParse(str3, out gm.line); }
             if (str2 == "select" && str1 == "") { int.TryParse(str3, out gm.select); }
 
-            // Type is reset on every row, so type ends up as "alert" only if the last row of the
-            // message is the type row. An alert row followed by any other row of the same message
-            // goes back to 0.
-            gm.type = 0;
+            // Only a type row sets the type: 1 for "alert", 0 for anything else.
+            if (str2 == "type" && str1 == "") { gm.type = 0; }
             if (str2 == "type" && str1 == "" && str3 == "alert") { gm.type = 1; }
 
             if (str2 == "설명" && str1 == "") { gm.desc = str3; }
@@ -1404,9 +1403,8 @@ public class TSMGMDataParser : ITSMDataParser
                 if (gm != null) { if (gm.id != num) { gm = _db.GetGMMsg(num); num3 = 0; } }
                 if (gm == null) { break; }
 
-                // This assumes the message has at least one item and that num3 is still in range.
-                // If all items are already filled, an extra row is not caught before this index.
-                while (gm.data[num3].type > 0)
+                // Skips img and present items; a message with no text item left stops at the end.
+                while (gm.data.Count != num3 && gm.data[num3].type > 0)
                 {
                     num3++;
                     if (gm.data.Count == num3) { break; }

@@ -24,7 +24,7 @@ public class TSMLMDataParser : ITSMDataParser
         }
         else
         {
-            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + @"\" + xmlFile);
+            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + "/" + xmlFile);
         }
 
         doc.LoadXml(ta.text);
@@ -73,7 +73,7 @@ public class TSMLMDataParser : ITSMDataParser
         }
         else
         {
-            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + @"\" + sLangFile);
+            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + "/" + sLangFile);
         }
 
         doc.LoadXml(ta.text);
@@ -257,16 +257,17 @@ public class TSMLMDataParser : ITSMDataParser
             {
                 // FileShare.ReadWrite lets the file be read while another program, such as a
                 // spreadsheet editor, still has it open.
-                StreamReader sr = new StreamReader(File.Open(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-               
-                sCsvText = sr.ReadToEnd();
+                using (StreamReader sr = new StreamReader(File.Open(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    sCsvText = sr.ReadToEnd();
+                }
             }
             catch (System.Exception err)
             {
                 bErrorFile = false;
      
                 Debug.Log(err.ToString());
-                ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + @"\" + csvFile);
+                ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile);
 
                 if (ta == null)
                 {
@@ -278,7 +279,7 @@ public class TSMLMDataParser : ITSMDataParser
         }
         else
         {
-            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + @"\" + csvFile);
+            ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile);
 
             if (ta == null)
             {
@@ -351,9 +352,9 @@ public class TSMLMDataParser : ITSMDataParser
                         if (in1 == -1)
                             break;
 
-                        // IndexOf returns -1 when no quote remains, so in2 can be -1 here; in1 <
-                        // in2 is then false and the quote is treated as closed at index 0.
-                        if (in1 < in2)
+                        // IndexOf returns -1 when no quote remains, so in2 can be -1 here; the
+                        // quote then runs to the end of the line and every comma left is inside it.
+                        if (in1 < in2 || in2 == -1)
                         {
                             // A comma inside an open quote is swapped for three backticks so the
                             // later Split(',') keeps the quoted cell whole; the marker is turned
@@ -775,7 +776,7 @@ public class TSMLMDataParser : ITSMDataParser
                         imageData.buttonData = new tse_DataMgr.ImageButtonData();
 
                         XmlElement xmlButton = (XmlElement)xml[l].SelectSingleNode("button");
-                        if (xmlButton.GetAttribute("active") == "0")
+                        if (xmlButton != null && xmlButton.GetAttribute("active") == "0")
                         {
                             imageData.buttonData.active = false;
                         }
@@ -1057,12 +1058,16 @@ public class TSMLMDataParser : ITSMDataParser
                             lmCaseData.goTo.page = Util.XMLConvert.ToInt(xmlCaseGoTo.GetAttribute("page"));
                         }
                     }
+                    else
+                    {
+                        lmCaseData.goTo = new tse_DataMgr.LMGoToData();
+                    }
 
                     xmlCaseGoTo = (XmlElement)xmlSwitchCase[m].SelectSingleNode("func");
                     if (xmlCaseGoTo != null)
                     {
-                        // func, if and tag are written onto goTo, which exists only when the case
-                        // has a goto child.
+                        // func, if and tag are written onto goTo; a case without a goto child has
+                        // an empty one, with no scene.
                         lmCaseData.goTo._func = xmlCaseGoTo.GetAttribute("name"); 
                     }
 

@@ -49,7 +49,7 @@ public class TSMSYDataParser : ITSMDataParser
 				// return value becomes false even though data is stored.
 				error = false;
 				Debug.Log(ex.ToString());
-				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "\\" + csvFile );
+				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 				if(asset == null)
 					return false;
 				raw = asset.text;
@@ -57,7 +57,7 @@ public class TSMSYDataParser : ITSMDataParser
 		}
 		else
 		{
-			TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "\\" + csvFile );
+			TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 			if(asset == null)
 				return false;
 			raw = asset.text;
@@ -78,9 +78,8 @@ public class TSMSYDataParser : ITSMDataParser
 
 		int iRow = 1;
 
-		// Skips comment rows starting with "#" after the header. If every row after the header is
-		// a comment, the index runs past the end of the array.
-		while(strArray[iRow].IndexOf("#") == 0)
+		// Skips comment rows starting with "#" after the header, up to the end of the array.
+		while(iRow < strArray.Length && strArray[iRow].IndexOf("#") == 0)
 			iRow++;
 
 		LoadCsvAll(1, headers, strArray, iRow);
@@ -111,7 +110,7 @@ public class TSMSYDataParser : ITSMDataParser
 			{
 				error = false;
 				Debug.Log(ex.ToString());
-				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "\\" + csvFile );
+				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 				if(asset == null)
 					return false;
 				raw = asset.text;
@@ -119,7 +118,7 @@ public class TSMSYDataParser : ITSMDataParser
 		}
 		else
 		{
-			TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "\\" + csvFile );
+			TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 			if(asset == null)
 				return false;
 			raw = asset.text;
@@ -136,7 +135,7 @@ public class TSMSYDataParser : ITSMDataParser
 
 		int iRow = 1;
 
-		while(strArray[iRow].IndexOf("#") == 0)
+		while(iRow < strArray.Length && strArray[iRow].IndexOf("#") == 0)
 			iRow++;
 
 		LoadCsvAll(iLang, headers, strArray, iRow);
@@ -210,8 +209,8 @@ public class TSMSYDataParser : ITSMDataParser
 						break;
 				
 					// A comma before the next quote lies inside the quoted field. When no closing
-					// quote follows, k is -1 and the quoted state ends.
-					if(j < k)
+					// quote follows, k is -1 and the quoted field runs to the end of the line.
+					if(j < k || k == -1)
 					{				
 						note = note.Substring(0, j) + "```" + note.Substring(j+1, note.Length-j-1);
 					
