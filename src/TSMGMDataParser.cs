@@ -1407,7 +1407,6 @@ public class TSMGMDataParser : ITSMDataParser
                 while (gm.data.Count != num3 && gm.data[num3].type > 0)
                 {
                     num3++;
-                    if (gm.data.Count == num3) { break; }
                 }
                 // When no text item is left, the row is dropped and nothing is written.
                 if (gm.data.Count != num3)
