@@ -15,7 +15,7 @@ public class LMBackground : MonoBehaviour
 	private LMBackground _back;
 	private SpriteRenderer _renderback;
 
-	private Material _defaltMaterial;
+	private Material _defaultMaterial;
 	private float _lm_scale;
 	private bool _active = false;
 
@@ -33,7 +33,7 @@ public class LMBackground : MonoBehaviour
 		// Every layer starts from the game's global LM scale. The object is hidden until a fade
 		// shows it.
 		_render.transform.localScale = new Vector3( _lm_scale , _lm_scale , 1.0f);
-		_defaltMaterial = _render.material;
+		_defaultMaterial = _render.material;
 
 		_active = false;
 		gameObject.SetActive( false );
@@ -95,7 +95,7 @@ public class LMBackground : MonoBehaviour
 
 			if( _render.sprite )
 			{
-				_render.material = _defaltMaterial;
+				_render.material = _defaultMaterial;
 
 				//現状ではバック用と フェードイン用のLMBackgroundしか存在しないので、こうやって2つをアンロードする。
 				if( _bUnload )
@@ -110,7 +110,7 @@ public class LMBackground : MonoBehaviour
 		}
 		else
 		{
-			_render.material = _defaltMaterial;
+			_render.material = _defaultMaterial;
 			if( _render.sprite )
 			{
 				//現状ではバック用と フェードイン用のLMBackgroundしか存在しないので、こうやって2つをアンロードする。
@@ -148,7 +148,7 @@ public class LMBackground : MonoBehaviour
 		{
 			return mat;
 		}
-		return _defaltMaterial;
+		return _defaultMaterial;
 	}
 
 	public float getOption2Per( float per, string option )

@@ -14,7 +14,7 @@ public class LMImage : MonoBehaviour
 
 	private SpriteRenderer _render;
 
-	private Material _defaltMaterial;
+	private Material _defaultMaterial;
 
 	private float _lm_scale;
 
@@ -47,7 +47,7 @@ public class LMImage : MonoBehaviour
 		_render.transform.localScale = new Vector3(_lm_scale, _lm_scale, 1f);
 		// The default material is kept so that per-transition mask materials can be swapped back
 		// in and unloaded later.
-		_defaltMaterial = _render.material;
+		_defaultMaterial = _render.material;
 		_active = false;
 		base.gameObject.SetActive(false);
 	}
@@ -104,11 +104,11 @@ public class LMImage : MonoBehaviour
 		}
 		// Only mask transitions load a separate material from Resources, so only those are
 		// unloaded. The default material is never unloaded.
-		if (_data.fadeType != "" && _data.fadeType != "none" && _data.fadeType != "fade" && _data.fadeType != "reserved" && _render.material != _defaltMaterial)
+		if (_data.fadeType != "" && _data.fadeType != "none" && _data.fadeType != "fade" && _data.fadeType != "reserved" && _render.material != _defaultMaterial)
 		{
 			Resources.UnloadAsset(_render.material);
 		}
-		_render.material = _defaltMaterial;
+		_render.material = _defaultMaterial;
 		// The sprite is kept loaded while another slot still shows the same object, and also when
 		// the image appeared with fadeType "none".
 		if (!_scene.CheckActiveImg(_object.name, _id) && _data.fadeType != "none" && (bool)_render.sprite)
@@ -132,7 +132,7 @@ public class LMImage : MonoBehaviour
 		{
 			return material;
 		}
-		return _defaltMaterial;
+		return _defaultMaterial;
 	}
 
 	/// <summary>
