@@ -230,10 +230,10 @@ public class LMText : MonoBehaviour
     }
 
     /// <summary>
-    /// Replaces every str2 in str1 with str3. When str2 starts with "$", it also fixes the Korean
+    /// Replaces every key in text with value. When key starts with "$", it also fixes the Korean
     /// particle right after each insertion to suit the inserted word's last syllable.
     /// </summary>
-    string ReplaceVar(string str1, string str2, string str3)
+    string ReplaceVar(string text, string key, string value)
     {
         string[] strs;  int i;
         string str = "";
@@ -241,23 +241,23 @@ public class LMText : MonoBehaviour
 
         // Hangul syllables start at U+AC00 (44032), and each lead and vowel pair spans 28 code
         // points. So (code - 44032) % 28 is the final-consonant index, and 0 means the syllable
-        // ends in a vowel. This only makes sense when str3 ends in a Hangul syllable, and an empty
-        // str3 would throw here.
-        if (str2.Substring(0, 1) == "$")
+        // ends in a vowel. This only makes sense when value ends in a Hangul syllable, and an empty
+        // value would throw here.
+        if (key.Substring(0, 1) == "$")
         {
-            end = str3.Substring(str3.Length - 1, 1).ToCharArray()[0];
+            end = value.Substring(value.Length - 1, 1).ToCharArray()[0];
             end -= 44032;
             end %= 28;
         }
 
-        strs = str1.Split(new string[] { str2 }, System.StringSplitOptions.None);
+        strs = text.Split(new string[] { key }, System.StringSplitOptions.None);
         for (i = 0; i < strs.Length; i++)
         {
             // Split leaves N+1 pieces for N matches, so the value is appended to every piece but
             // the last.
             if (i != strs.Length - 1)
             {
-                strs[i] += str3;
+                strs[i] += value;
             }
             // Pieces after the first begin right after an inserted value. A vowel ending (end ==
             // 0) takes 는/가/를, and a consonant ending takes 은/이/을. When end stays -1, or the
