@@ -311,7 +311,7 @@ public class LMText : MonoBehaviour
     /// </summary>
     void GetWidthOfString(string message, float width, int wordwrap)
     {
-        Font arialFont = _textNText.font;
+        Font font = _textNText.font;
         CharacterInfo characterInfo = new CharacterInfo();    
 
         int i;
@@ -327,7 +327,7 @@ public class LMText : MonoBehaviour
 
         int pos = 0;
 
-        int t;  int g;  int y = 0, z = 0;   string as_old = "";
+        int t;  int g;  int space_t = 0, space_pos = 0;   string as_old = "";
 
         string as_message = message;
 
@@ -535,8 +535,8 @@ public class LMText : MonoBehaviour
             {
                 // The glyph must be requested into the font texture first, or GetCharacterInfo can
                 // return no advance for it.
-                arialFont.RequestCharactersInTexture(arr_message[t].ToString(), _textNText.fontSize, FontStyle.Normal);
-                arialFont.GetCharacterInfo(arr_message[t], out characterInfo, _textNText.fontSize, FontStyle.Normal);
+                font.RequestCharactersInTexture(arr_message[t].ToString(), _textNText.fontSize, FontStyle.Normal);
+                font.GetCharacterInfo(arr_message[t], out characterInfo, _textNText.fontSize, FontStyle.Normal);
 
                 if (pos < 1)
                 {
@@ -551,8 +551,8 @@ public class LMText : MonoBehaviour
                 // output so far) so an overflowing word can be moved whole to the next row.
                 if (wordwrap == 2 && arr_message[t] == ' ')
                 {
-                    z = pos;
-                    y = t;
+                    space_pos = pos;
+                    space_t = t;
                     as_old = _des_str;
                 }
 
@@ -566,10 +566,10 @@ public class LMText : MonoBehaviour
                     // When a row overflows past a remembered space, the loop rewinds to that
                     // space. It clears every table entry after it, adds a newline, and goes on
                     // with the word on a new row. The for loop's t++ then moves past the space.
-                    if (wordwrap == 2 && z > 0)
+                    if (wordwrap == 2 && space_pos > 0)
                     {
-                        pos = z;
-                        t = y;
+                        pos = space_pos;
+                        t = space_t;
                         _des_str = as_old;
 
                         for (i = pos; i < 500; i++)
@@ -599,7 +599,7 @@ public class LMText : MonoBehaviour
                     }
                     
                     // The remembered space belongs to the finished row, so it is cleared.
-                    y = 0;  z = 0;
+                    space_t = 0;  space_pos = 0;
                 }
             }
         }
