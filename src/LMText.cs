@@ -958,7 +958,7 @@ public class LMText : MonoBehaviour
     {
         float _time = Time.time;
 
-        float sec = 0.0f;
+        float rate = 0.0f;
 
         float _s_alpha = 0;
         float _e_alpha = _data.alpha / 100.0f;
@@ -980,27 +980,27 @@ public class LMText : MonoBehaviour
 
         while (Time.time - _time < _fadefull)
         {
-            sec = (Time.time - _time) / _fadefull;
+            rate = (Time.time - _time) / _fadefull;
 
             if (_type == 0)
             {
-                _textNBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNBox.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNBox.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNKey.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNKey.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNIcon.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNIcon.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 1)
             {
-                _textFBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textFBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
 
             yield return null;
@@ -1378,7 +1378,7 @@ public class LMText : MonoBehaviour
         yield return null;
     }
     /// <summary>
-    /// Backdrops go from _data.alpha/100 to 0 over _fadefull. The text uses sec / 2, so it is only
+    /// Backdrops go from _data.alpha/100 to 0 over _fadefull. The text uses rate / 2, so it is only
     /// about half faded at the end. Afterwards every widget is zeroed and hidden, and the state
     /// becomes 6.
     /// </summary>
@@ -1386,7 +1386,7 @@ public class LMText : MonoBehaviour
     {
         float _time = Time.time;
 
-        float sec = 0.0f;
+        float rate = 0.0f;
 
         float _s_alpha = _data.alpha / 100.0f; ;
         float _e_alpha = 0;
@@ -1418,39 +1418,39 @@ public class LMText : MonoBehaviour
 
         while (Time.time - _time < _fadefull)
         {
-            sec = (Time.time - _time) / _fadefull;
+            rate = (Time.time - _time) / _fadefull;
 
             if (_type == 0)
             {
-                _textNBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNBox.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNBox.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNKey.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNKey.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNIcon.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textNIcon.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 0)
             {
-                _textNText.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * sec / 2);
+                _textNText.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * rate / 2);
             }
             if (_type == 0)
             {
-                _textNHead.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * sec / 2);
+                _textNHead.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * rate / 2);
             }
             if (_type == 1)
             {
-                _textFBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * sec);
+                _textFBack.color = new Color(_b_r, _b_g, _b_b, _s_alpha + (_e_alpha - _s_alpha) * rate);
             }
             if (_type == 1)
             {
-                _textFText.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * sec / 2);
+                _textFText.color = new Color(_f_r, _f_g, _f_b, _s_alpha + (_e_alpha - _s_alpha) * rate / 2);
             }
             yield return null;
         }
