@@ -163,8 +163,7 @@ public class LMInput : MonoBehaviour
 		while (Time.time - _time < _fadefull)
 		{
 			per = (Time.time - _time) / _fadefull;
-			Color color = new Color(1f, 1f, 1f, _s_alpha + (_e_alpha - _s_alpha) * per);
-			_back.color = color;
+			_back.color = new Color(1f, 1f, 1f, _s_alpha + (_e_alpha - _s_alpha) * per);
 			yield return null;
 		}
 		_back.color = new Color(1f, 1f, 1f, 1f);
@@ -193,8 +192,7 @@ public class LMInput : MonoBehaviour
 		while (Time.time - _time < _fadefull)
 		{
 			per = (Time.time - _time) / _fadefull;
-			Color color = new Color(1f, 1f, 1f, _s_alpha + (_e_alpha - _s_alpha) * per);
-			_back.color = color;
+			_back.color = new Color(1f, 1f, 1f, _s_alpha + (_e_alpha - _s_alpha) * per);
 			yield return null;
 		}
 		_back.gameObject.SetActive(false);

@@ -223,8 +223,7 @@ public class LMText : MonoBehaviour
     {
         if (id > 0 && id < 10)
         {
-            string str = "c" + id;
-            return _db.GetNameColor(str);
+            return _db.GetNameColor("c" + id);
         }
         return "#ff0000";
     }
