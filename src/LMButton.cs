@@ -107,36 +107,36 @@ public class LMButton : MonoBehaviour {
 				_data.fadeEffect.option == "hquake2" ||
 				_data.fadeEffect.option == "hquake4"
 				) {
-			// per 0.5 gives sec = 50/4 = 12, sec % 10 = 2, so the base offset is 4.0, doubled to
+			// per 0.5 gives step = 50/4 = 12, step % 10 = 2, so the base offset is 4.0, doubled to
 			// 8.0 for "hquake".
-			int sec = (int)(per * 100.0f) / 4;
+			int step = (int)(per * 100.0f) / 4;
 			float distance2 = 0.0f;
 
-			if ( (sec % 10) < 1) {
+			if ( (step % 10) < 1) {
 				distance2 =  1.5f;
 			}
-			else if ((sec % 10) < 2){
+			else if ((step % 10) < 2){
 				distance2 =  3.0f;
 			}
-			else if ((sec % 10) < 3){
+			else if ((step % 10) < 3){
 				distance2 =  4.0f;
 			}
-			else if ((sec % 10) < 4){
+			else if ((step % 10) < 4){
 				distance2 =  3.0f;
 			}
-			else if ((sec % 10) < 5){
+			else if ((step % 10) < 5){
 				distance2 =  1.5f;
 			}
-			else if ((sec % 10) < 6){
+			else if ((step % 10) < 6){
 				distance2 = -1.5f;
 			}
-			else if ((sec % 10) < 7){
+			else if ((step % 10) < 7){
 				distance2 = -3.0f;
 			}
-			else if ((sec % 10) < 8){
+			else if ((step % 10) < 8){
 				distance2 = -4.0f;
 			}
-			else if ((sec % 10) < 9){
+			else if ((step % 10) < 9){
 				distance2 = -3.0f;
 			}
 			else {
@@ -181,34 +181,34 @@ public class LMButton : MonoBehaviour {
 				_data.fadeEffect.option == "vquake2" ||
 				_data.fadeEffect.option == "vquake4"
 				) {
-			int sec = (int)(per * 100.0f) / 4;
+			int step = (int)(per * 100.0f) / 4;
 			float distance2 = 0.0f;
 
-			if ( (sec % 10) < 1) {
+			if ( (step % 10) < 1) {
 				distance2 =  1.5f;
 			}
-			else if ((sec % 10) < 2){
+			else if ((step % 10) < 2){
 				distance2 =  3.0f;
 			}
-			else if ((sec % 10) < 3){
+			else if ((step % 10) < 3){
 				distance2 =  4.0f;
 			}
-			else if ((sec % 10) < 4){
+			else if ((step % 10) < 4){
 				distance2 =  3.0f;
 			}
-			else if ((sec % 10) < 5){
+			else if ((step % 10) < 5){
 				distance2 =  1.5f;
 			}
-			else if ((sec % 10) < 6){
+			else if ((step % 10) < 6){
 				distance2 = -1.5f;
 			}
-			else if ((sec % 10) < 7){
+			else if ((step % 10) < 7){
 				distance2 = -3.0f;
 			}
-			else if ((sec % 10) < 8){
+			else if ((step % 10) < 8){
 				distance2 = -4.0f;
 			}
-			else if ((sec % 10) < 9){
+			else if ((step % 10) < 9){
 				distance2 = -3.0f;
 			}
 			else {
