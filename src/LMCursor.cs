@@ -41,14 +41,14 @@ public class LMCursor : MonoBehaviour {
 			}
 			float t = Time.time - _time;
 			// 72 degrees per second, one full turn every 5 s.
-			float a = (t * 72.0f) % 360;
+			float angle = (t * 72.0f) % 360;
 			// Alpha ramps 0 to 1 and back over each 2 s.
 			t = t % 2.0f;
 			if (t > 1.0f) {
 				t = 2.0f - t;
 			}
 			_img.color = new Color(_img.color.r, _img.color.g, _img.color.b, t);
-			_img.transform.localEulerAngles = new Vector3(0.0f, 0.0f, a);
+			_img.transform.localEulerAngles = new Vector3(0.0f, 0.0f, angle);
 
 			yield return new WaitForSeconds(0.05f);
 		}
