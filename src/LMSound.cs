@@ -205,7 +205,7 @@ public class LMSound : MonoBehaviour {
 				// 再生中なら抜ける
 				return;
 			} else {
-				if( _fx_scene == ((tse_SceneMgr)_scene).getScene() ) {
+				if( _fx_scene == _scene.getScene() ) {
 					// シーン中は再生しない
 					return;
 				}
@@ -213,7 +213,7 @@ public class LMSound : MonoBehaviour {
 		}
 
 		_fx_name	= name;
-		_fx_scene	= ((tse_SceneMgr)_scene).getScene();
+		_fx_scene	= _scene.getScene();
 
 		string	path	= Util.LMUtil.LoadSoundFilePath;
 		string	file	= _scene.getLayer2ObjectID( _fx_name );
@@ -249,7 +249,7 @@ public class LMSound : MonoBehaviour {
 				// 再生中なら抜ける
 				return;
 			} else {
-				if( _fx_scene == ((tse_SceneMgr)_scene).getScene() ) {
+				if( _fx_scene == _scene.getScene() ) {
 					// シーン中は再生しない
 					return;
 				}
