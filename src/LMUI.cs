@@ -124,34 +124,27 @@ public class LMUI : MonoBehaviour
             _setting[7].SetActive(false);
         }
 
-        string initVal1 = _scene._save.GetInit("textspeed");
         // If the stored text will not parse, TryParse leaves val at 0, so a missing or empty
         // setting puts the slider at its lowest value rather than throwing.
-        float.TryParse(initVal1, out val);
+        float.TryParse(_scene._save.GetInit("textspeed"), out val);
         _setting_slider[0].value = val;
 
-        string initVal2 = _scene._save.GetInit("fxvolume");
-        float.TryParse(initVal2, out val);
+        float.TryParse(_scene._save.GetInit("fxvolume"), out val);
         _setting_slider[1].value = val;
 
-        string initVal3 = _scene._save.GetInit("bgmvolume");
-        float.TryParse(initVal3, out val);
+        float.TryParse(_scene._save.GetInit("bgmvolume"), out val);
         _setting_slider[2].value = val;
 
-        string initVal4 = _scene._save.GetInit("pshvolume");
-        float.TryParse(initVal4, out val);
+        float.TryParse(_scene._save.GetInit("pshvolume"), out val);
         _setting_slider[3].value = val;
 
-        string initVal5 = _scene._save.GetInit("adrvolume");
-        float.TryParse(initVal5, out val);
+        float.TryParse(_scene._save.GetInit("adrvolume"), out val);
         _setting_slider[4].value = val;
 
-        string initVal6 = _scene._save.GetInit("bynvolume");
-        float.TryParse(initVal6, out val);
+        float.TryParse(_scene._save.GetInit("bynvolume"), out val);
         _setting_slider[5].value = val;
 
-        string initVal7 = _scene._save.GetInit("cyjvolume");
-        float.TryParse(initVal7, out val);
+        float.TryParse(_scene._save.GetInit("cyjvolume"), out val);
         _setting_slider[6].value = val;
 
         string lang = _scene._save.GetInit("language");
@@ -1047,8 +1040,7 @@ public class LMUI : MonoBehaviour
         _scene._save.SaveInit();
 
         float volume;
-        string val = _scene._save.GetInit(idStr);
-        float.TryParse(val, out volume);
+        float.TryParse(_scene._save.GetInit(idStr), out volume);
         _scene._sound.ChangeVolume(i, volume);
     }
 
