@@ -224,7 +224,6 @@ public class LMUI : MonoBehaviour
     // Menu
     public void OnMenuBtn(int iID)
     {
-        string _lang = _scene._save.GetInit("language");
         _scene._sound.PlayUI("click");
 
         // save_tab save_fast
@@ -1399,7 +1398,6 @@ public class LMUI : MonoBehaviour
             _scene._sound.PlayUI("ui_on");
         }
 
-        string _lang = _scene._save.GetInit("language");
         _main = _name;
         // log
         if (_main == "Log_Tab")
