@@ -1325,15 +1325,15 @@ public class LMUI : MonoBehaviour
     {
         // One wheel step moves by exactly one line. For example, 25 lines give a step of 1/20.
         // Wheel up moves toward older lines, and the result is clamped to 0..1.
-        float delta = 1f / (_log_data.Count - 5);
+        float step = 1f / (_log_data.Count - 5);
         float val = _log_scroll.value;
         if (_delta > 0)
         {
-            val -= delta;
+            val -= step;
         }
         if (_delta < 0)
         {
-            val += delta;
+            val += step;
         }
         if (val < 0)
         {
