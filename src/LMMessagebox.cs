@@ -216,7 +216,7 @@ public class LMMessagebox : MonoBehaviour
       // The whole second string is wrapped in red, so "#name" replaced below ends up nested inside
       // another color tag.
       _info_info.text    = "<color='#ff0000'>" + _db.GetReservedString( ( _id * 2 ) - 1 ) + "</color>";
-      // strInfo is used as given. If it is null, the desc field is set to null before the
+      // strInfo is used as given. If it is null, the desc field is left empty before the
       // replacements.
       _info_desc.text    = strInfo;
       
