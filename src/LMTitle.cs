@@ -94,13 +94,13 @@ public class LMTitle : MonoBehaviour {
     }
 
     private string getFilepath(string folder, string filename) {
-        string str1;
-        str1 = Application.dataPath;
+        string path;
+        path = Application.dataPath;
         // Drops the last path segment of dataPath, so "/Game/Data" plus folder "art" and an empty
         // filename gives "/Game/art/".
-        str1 = str1.Substring(0, str1.LastIndexOf('/'));
-        str1 += "/" + folder + "/" + filename;
-        return str1;
+        path = path.Substring(0, path.LastIndexOf('/'));
+        path += "/" + folder + "/" + filename;
+        return path;
     }
 
     /// <summary>
