@@ -86,7 +86,7 @@ public class TSMLMDataParser : ITSMDataParser
         // The first row sets the starting scene, so an empty list throws here.
         XmlElement node = (XmlElement)list[0];
         string sScene = node.GetAttribute("scene");
-        int bPage = int.Parse(node.GetAttribute("page"));
+        int iPage = int.Parse(node.GetAttribute("page"));
         string sHead = node.GetAttribute("head");
         string sText = node.GetAttribute("text");
 
@@ -98,7 +98,7 @@ public class TSMLMDataParser : ITSMDataParser
         {
             node = (XmlElement)list[i];
             sScene = node.GetAttribute("scene");
-            bPage = int.Parse(node.GetAttribute("page"));
+            iPage = int.Parse(node.GetAttribute("page"));
             sHead = node.GetAttribute("head");
             sText = node.GetAttribute("text");
 
@@ -112,7 +112,7 @@ public class TSMLMDataParser : ITSMDataParser
             {
                 page = scene.pageList.GetList(j);
 
-                if (page.id == bPage)
+                if (page.id == iPage)
                 {
                     // Same header rules as the CSV loader: "선택" rows carry '/'-separated choice
                     // labels, other rows set the page text with an optional "#t=" header prefix.
@@ -390,7 +390,7 @@ public class TSMLMDataParser : ITSMDataParser
             }
 
             string sScene = null;
-            int bPage = 0;
+            int iPage = 0;
             
             string sHead = null;
             string sText = null;
@@ -424,7 +424,7 @@ public class TSMLMDataParser : ITSMDataParser
 
                 if (reads[i] == "page")
                 {
-                    int.TryParse(getTxt, out bPage);
+                    int.TryParse(getTxt, out iPage);
                 }
 
                 if (reads[i] == "head_kr")
@@ -514,7 +514,7 @@ public class TSMLMDataParser : ITSMDataParser
             {
                 page = scene.pageList.GetList(k);
 
-                if (page.id == bPage)
+                if (page.id == iPage)
                 {
                     // A header of "선택" marks a row of choice labels; any other header fills the
                     // page text, and a non-empty header is put in front as "#t=<head>;".
