@@ -244,7 +244,7 @@ public class TSMLMDataParser : ITSMDataParser
     {
         // Stays true for a file read from disk; becomes false when reading the disk file threw and
         // the packaged resource was used in its place, so the caller can tell the two apart.
-        bool bErrorFile = true;
+        bool bNormal = true;
 
         string strPath = Application.dataPath + @"\..\" + csvFile + ".csv";
         TextAsset ta = null;
@@ -264,7 +264,7 @@ public class TSMLMDataParser : ITSMDataParser
             }
             catch (System.Exception err)
             {
-                bErrorFile = false;
+                bNormal = false;
      
                 Debug.Log(err.ToString());
                 ta = (TextAsset)Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile);
@@ -569,7 +569,7 @@ public class TSMLMDataParser : ITSMDataParser
             }
         }
 
-        return bErrorFile;
+        return bNormal;
     }
 
     private bool LoadXmlLayer(tse_DataMgr.SceneNode sceneNode, XmlNode xmlNodeLayer)

@@ -28,7 +28,7 @@ public class TSMSYDataParser : ITSMDataParser
 		// The data manager is fetched on every call, so loaded strings always go to the current
 		// tse_GameMgr instance.
 		_db = DontDestroyMonoSingleton<tse_GameMgr>.GetInstance.GetDataMgr();
-		bool error = true;
+		bool bNormal = true;
 
 		string path = Application.dataPath +"\\..\\" + csvFile + ".csv";
 		string raw = null;
@@ -47,7 +47,7 @@ public class TSMSYDataParser : ITSMDataParser
 			{
 				// Reading the disk file failed but the Resources copy may still load, so the
 				// return value becomes false even though data is stored.
-				error = false;
+				bNormal = false;
 				Debug.Log(ex.ToString());
 				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 				if(asset == null)
@@ -84,7 +84,7 @@ public class TSMSYDataParser : ITSMDataParser
 
 		LoadCsvAll(1, headers, strArray, iRow);
 
-		return error;
+		return bNormal;
 	}
 
 	/// <summary>
@@ -93,7 +93,7 @@ public class TSMSYDataParser : ITSMDataParser
 	/// </summary>
 	public bool LoadCsvLanguage(string csvFile, int iLang)	
 	{
-		bool error = true;
+		bool bNormal = true;
 
 		string path = Application.dataPath +"\\..\\" + csvFile + ".csv";
 		string raw = null;
@@ -108,7 +108,7 @@ public class TSMSYDataParser : ITSMDataParser
 			}
 			catch (System.Exception ex)
 			{
-				error = false;
+				bNormal = false;
 				Debug.Log(ex.ToString());
 				TextAsset asset = (TextAsset) Resources.Load(Util.LMUtil.strLMFolder + "/" + csvFile );
 				if(asset == null)
@@ -140,7 +140,7 @@ public class TSMSYDataParser : ITSMDataParser
 
 		LoadCsvAll(iLang, headers, strArray, iRow);
 
-		return error;
+		return bNormal;
 	}		
 
 	
