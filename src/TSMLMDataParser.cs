@@ -242,8 +242,8 @@ public class TSMLMDataParser : ITSMDataParser
 
     public bool LoadCSVLanguage(string csvFile, int iLang)
     {
-        // Stays true for a file read from disk; becomes false when reading the disk file threw and
-        // the packaged resource was used in its place, so the caller can tell the two apart.
+        // Stays true unless reading the disk file threw; then the packaged resource is used in its
+        // place and false is returned, so the caller can tell the two apart.
         bool bNormal = true;
 
         string strPath = Application.dataPath + @"\..\" + csvFile + ".csv";

@@ -20,7 +20,7 @@ public class TSMSYDataParser : ITSMDataParser
 	}
 	/// <summary>
 	/// Reads the CSV from beside the data folder first and falls back to the Resources copy under
-	/// LMUtil.strLMFolder. Returns false when no text was found or a fallback was needed, and only
+	/// LMUtil.strLMFolder. Returns false when no text was found or reading the disk file threw, and only
 	/// the first line is taken as headers. The language index is fixed at 1.
 	/// </summary>
 	public bool LoadCsvData(string csvFile)	
