@@ -586,7 +586,7 @@ public class TSMLMDataParser : ITSMDataParser
             // scene list and the folder itself is not stored.
             if (layer.name == "ID_FOLDER")
             {
-                LoadXmlLayer(sceneNode, (XmlNode)xmlLayers[i]);
+                LoadXmlLayer(sceneNode, xmlLayers[i]);
                 continue;
             }
 
