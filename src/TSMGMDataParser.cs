@@ -761,44 +761,44 @@ public class TSMGMDataParser : ITSMDataParser
         if (values.Length != _header)
         {
             //,안에 "가 있을경우 처리
-            string str = _line;
-            bool bCheck = false;
-            int num = 0, num1, num2;
-            // bCheck is true while the scan is inside a quoted field. Outside quotes it jumps to
+            string strLine = _line;
+            bool bInQuote = false;
+            int iPos = 0, iComma, iQuote;
+            // bInQuote is true while the scan is inside a quoted field. Outside quotes it jumps to
             // the next double quote; inside, it compares the next comma with the next quote to
             // decide whether a comma is inside the field or the quote closes it.
-            while (num < str.Length)
+            while (iPos < strLine.Length)
             {
-                if (!bCheck)
+                if (!bInQuote)
                 {
-                    num = str.IndexOf('"', num);
-                    if (num > -1 && !bCheck) { bCheck = true; }
-                    if (num == -1) { break; }
-                    num++;
+                    iPos = strLine.IndexOf('"', iPos);
+                    if (iPos > -1 && !bInQuote) { bInQuote = true; }
+                    if (iPos == -1) { break; }
+                    iPos++;
                 } else
                 {
-                    num1 = str.IndexOf(',', num);
-                    num2 = str.IndexOf('"', num);
+                    iComma = strLine.IndexOf(',', iPos);
+                    iQuote = strLine.IndexOf('"', iPos);
                     // Once no commas are left, nothing remains to protect, so the scan ends even
                     // if a quote is still open.
-                    if (num1 == -1) { break; }
-                    // With no closing quote (num2 is -1) the quoted field runs to the end of the line.
-                    if (num1 < num2 || num2 == -1)
+                    if (iComma == -1) { break; }
+                    // With no closing quote (iQuote is -1) the quoted field runs to the end of the line.
+                    if (iComma < iQuote || iQuote == -1)
                     {
                         // Swaps the embedded comma for a three-backtick marker. The string keeps
-                        // growing by two characters per swap, and num moves past the marker's
+                        // growing by two characters per swap, and iPos moves past the marker's
                         // first character so the same comma is never seen twice.
-                        str = str.Substring(0, num1) + "```" + str.Substring(num1 + 1, str.Length - num1 - 1);
-                        num = num1 + 1;
+                        strLine = strLine.Substring(0, iComma) + "```" + strLine.Substring(iComma + 1, strLine.Length - iComma - 1);
+                        iPos = iComma + 1;
                     } else
                     {
-                        bCheck = false;
-                        num = num2 + 1;
+                        bInQuote = false;
+                        iPos = iQuote + 1;
                     }
                 }
             }
 
-            values = str.Split(',');
+            values = strLine.Split(',');
             for (int n = 0; n < values.Length; n++)
             {
                 // Only pieces longer than three characters are restored, so a piece that is

@@ -309,81 +309,81 @@ public class TSMLMDataParser : ITSMDataParser
         
         for (int j = 1; j < lines.Length; j++)
         {
-            string[] strText2 = lines[j].Split(',');  
+            string[] values = lines[j].Split(',');  
         
-            if (strText2.Length == 0)
+            if (values.Length == 0)
                 continue;
 
-            if (strText2[0] == "")
+            if (values[0] == "")
                 continue;
 
             // This repair only runs when the plain split disagrees with the header's column count,
             // so a row whose quoted commas happen to balance the count is never re-split.
-            if (strText2.Length != reads.Length)
+            if (values.Length != reads.Length)
             {
-                string strTest3 = lines[j];
+                string strLine = lines[j];
 
-                bool bIsIn = false;
-                int in1 = 0, in2 = 0;
+                bool bInQuote = false;
+                int iComma = 0, iQuote = 0;
 
                 // Walks the line toggling an in-quote state: outside a quote it jumps to the next
                 // '"', inside it compares the next ',' with the next '"'. When the next comma
                 // comes first, that comma is inside the quote.
-                for (int i2 = 0; i2 < strTest3.Length;)
+                for (int iPos = 0; iPos < strLine.Length;)
                 {
-                    if (bIsIn == false)
+                    if (bInQuote == false)
                     {
-                        i2 = strTest3.IndexOf('"', i2);
-                        if (i2 > -1 && bIsIn == false)
-                            bIsIn = true;
+                        iPos = strLine.IndexOf('"', iPos);
+                        if (iPos > -1 && bInQuote == false)
+                            bInQuote = true;
 
-                        if (i2 == -1)
+                        if (iPos == -1)
                             break;
 
-                        ++i2;
+                        ++iPos;
                     }
                     else
                     {                        
-                        in1 = strTest3.IndexOf(',', i2);
-                        in2 = strTest3.IndexOf('"', i2);
+                        iComma = strLine.IndexOf(',', iPos);
+                        iQuote = strLine.IndexOf('"', iPos);
 
                         // With no comma left the rest of the line needs no masking, so the scan
                         // stops even if a quote is still open.
-                        if (in1 == -1)
+                        if (iComma == -1)
                             break;
 
-                        // IndexOf returns -1 when no quote remains, so in2 can be -1 here; the
+                        // IndexOf returns -1 when no quote remains, so iQuote can be -1 here; the
                         // quote then runs to the end of the line and every comma left is inside it.
-                        if (in1 < in2 || in2 == -1)
+                        if (iComma < iQuote || iQuote == -1)
                         {
                             // A comma inside an open quote is swapped for three backticks so the
                             // later Split(',') keeps the quoted cell whole; the marker is turned
                             // back into a comma after the split. Example: a,"b,c",d becomes
                             // a,"b```c",d and splits into three cells, not four.
-                            strTest3 = strTest3.Substring(0, in1) + "```" + strTest3.Substring(in1 + 1, strTest3.Length - in1 - 1);
-                            i2 = in1 + 1;
+                            strLine = strLine.Substring(0, iComma) + "```" + strLine.Substring(iComma + 1, strLine.Length - iComma - 1);
+                            iPos = iComma + 1;
                         }
                         else
                         {                                                      
-                            bIsIn = false;
-                            i2 = in2 + 1;
+                            bInQuote = false;
+                            iPos = iQuote + 1;
                         }                       
                     }                    
                 }
 
-                strText2 = strTest3.Split(',');
+                values = strLine.Split(',');
                                 
-                for (int i2 = 0; i2 < strText2.Length; i2++)
+                for (int i2 = 0; i2 < values.Length; i2++)
                 {
                     // Only cells longer than three characters can hold a whole marker, so shorter
                     // ones are left as they are.
-                    if (strText2[i2].Length > 3 && strText2[i2].IndexOf("```") > -1)
+                    if (values[i2].Length > 3 && values[i2].IndexOf("```") > -1)
                     {
-                        strText2[i2] = strText2[i2].Replace("```", ",");
+                        values[i2] = values[i2].Replace("```", ",");
                     }
                 }
 
-                if (strText2.Length != reads.Length)
+                if (values.Length != reads.Length)
                 {                  
                     Debug.Log("in coreccect");
                 }
@@ -398,7 +398,7 @@ public class TSMLMDataParser : ITSMDataParser
             // Columns for other languages are skipped through CheckLanguage and CheckHeader, so
             // only the scene, page, and the header and text of the chosen language set sHead and
             // sText.
-            for (int i = 0; i < reads.Length && i < strText2.Length; i++)
+            for (int i = 0; i < reads.Length && i < values.Length; i++)
             {
                 if (CheckLanguage(reads[i], iLang))
                     continue;
@@ -406,7 +406,7 @@ public class TSMLMDataParser : ITSMDataParser
                 if (CheckHeader(reads[i], iLang))
                     continue;
                 
-                string getTxt = strText2[i];
+                string getTxt = values[i];
 
                 if (reads[i] == "scene")
                 {

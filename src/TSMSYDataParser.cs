@@ -180,52 +180,52 @@ public class TSMSYDataParser : ITSMDataParser
 		// the split keeps each quoted field whole.
 		if(line.Length != _header)
 		{
-			string note = _line;
+			string strLine = _line;
 			
-			bool bNote = false;
+			bool bInQuote = false;
 			
-			int f = 0, j, k;
+			int iPos = 0, iComma, iQuote;
 			
-			while(f < note.Length)
+			while(iPos < strLine.Length)
 			{
-				if(!bNote)
+				if(!bInQuote)
 				{
-					f = note.IndexOf('"', f);
+					iPos = strLine.IndexOf('"', iPos);
 				
-					if(f > -1 && !bNote)
-						bNote = true;
+					if(iPos > -1 && !bInQuote)
+						bInQuote = true;
 					
-					if(f == -1) 
+					if(iPos == -1) 
 						break;
 				
-					f++;				
+					iPos++;				
 				}
 				else
 				{
-					j = note.IndexOf(',', f);
-					k = note.IndexOf('"', f);
+					iComma = strLine.IndexOf(',', iPos);
+					iQuote = strLine.IndexOf('"', iPos);
 				
-					if(j == -1) 
+					if(iComma == -1) 
 						break;
 				
 					// A comma before the next quote lies inside the quoted field. When no closing
-					// quote follows, k is -1 and the quoted field runs to the end of the line.
-					if(j < k || k == -1)
+					// quote follows, iQuote is -1 and the quoted field runs to the end of the line.
+					if(iComma < iQuote || iQuote == -1)
 					{				
-						note = note.Substring(0, j) + "```" + note.Substring(j+1, note.Length-j-1);
+						strLine = strLine.Substring(0, iComma) + "```" + strLine.Substring(iComma+1, strLine.Length-iComma-1);
 					
-						f = j + 1;
+						iPos = iComma + 1;
 					}
 					else
 					{
-						bNote = false;
+						bInQuote = false;
 					
-						f = k + 1;					
+						iPos = iQuote + 1;					
 					}
 				}
 			}
 						
-			line = note.Split(new char[]{ ','});
+			line = strLine.Split(new char[]{ ','});
 						
 			for(int l=0; l<line.Length; ++l)
 			{
