@@ -185,8 +185,7 @@ public class tse_DataMgr : MonoBehaviour
         // GetData is read again for each check, so all branches see the same stored entry.
         if (this._GlobalVar.GetData(_id).type == 0)
         {
-            GlobalVar _GlobalVar = this._GlobalVar.GetData(_id);
-            return _GlobalVar.data_int.ToString();
+            return this._GlobalVar.GetData(_id).data_int.ToString();
         }
         else
         {            
