@@ -604,20 +604,20 @@ public class TSMLMDataParser : ITSMDataParser
 
     private bool LoadXmlPage(tse_DataMgr.SceneNode sceneNode, XmlNode xmlNodeInst)
     {
-        XmlNodeList xmlLayers = xmlNodeInst.SelectNodes("page");
-        for (int i = 0; i < xmlLayers.Count; i++)
+        XmlNodeList xmlPages = xmlNodeInst.SelectNodes("page");
+        for (int i = 0; i < xmlPages.Count; i++)
         {
             tse_DataMgr.Page page = new tse_DataMgr.Page();
             page.InitList();
 
-            XmlElement xLayer = (XmlElement)xmlLayers[i];
-            if (xLayer != null)
+            XmlElement xPage = (XmlElement)xmlPages[i];
+            if (xPage != null)
             {
-                page.id = Util.XMLConvert.ToInt(xLayer.GetAttribute("id"));
-                page.comment = xLayer.GetAttribute("comment");
+                page.id = Util.XMLConvert.ToInt(xPage.GetAttribute("id"));
+                page.comment = xPage.GetAttribute("comment");
             }
 
-            XmlElement xD = (XmlElement)xmlLayers[i].SelectSingleNode("delay");
+            XmlElement xD = (XmlElement)xmlPages[i].SelectSingleNode("delay");
             if (xD != null)
             {
                 if (xD.GetAttribute("mode") == "click")
@@ -631,7 +631,7 @@ public class TSMLMDataParser : ITSMDataParser
                 }
             }
 
-            XmlElement x = (XmlElement)xmlLayers[i].SelectSingleNode("bgm");
+            XmlElement x = (XmlElement)xmlPages[i].SelectSingleNode("bgm");
             // A page without bgm or sound still gets a SoundData with an empty name and count 0,
             // so readers never see null here.
             tse_DataMgr.SoundData soundDataB = new tse_DataMgr.SoundData();
@@ -647,7 +647,7 @@ public class TSMLMDataParser : ITSMDataParser
             }
             page.bgm = soundDataB;
 
-            x = (XmlElement)xmlLayers[i].SelectSingleNode("sound");
+            x = (XmlElement)xmlPages[i].SelectSingleNode("sound");
             tse_DataMgr.SoundData soundData = new tse_DataMgr.SoundData();
             if (x != null)
             {
@@ -661,7 +661,7 @@ public class TSMLMDataParser : ITSMDataParser
             }
             page.sound = soundData;
 
-            XmlNodeList xml = xmlLayers[i].SelectNodes("image");
+            XmlNodeList xml = xmlPages[i].SelectNodes("image");
             for (int l = 0; l < xml.Count; l++)
             {
                 tse_DataMgr.ImageData imageData = new tse_DataMgr.ImageData();
@@ -858,7 +858,7 @@ public class TSMLMDataParser : ITSMDataParser
                 }
             }
 
-            XmlNodeList xmlBG = xmlLayers[i].SelectNodes("background");
+            XmlNodeList xmlBG = xmlPages[i].SelectNodes("background");
             for (int j = 0; j < xmlBG.Count; j++)
             {
                 tse_DataMgr.BGData bgData = new tse_DataMgr.BGData();
@@ -968,7 +968,7 @@ public class TSMLMDataParser : ITSMDataParser
                 }
             }
 
-            XmlNodeList xmlContent = xmlLayers[i].SelectNodes("content");
+            XmlNodeList xmlContent = xmlPages[i].SelectNodes("content");
             for (int k = 0; k < xmlContent.Count; k++)
             {
                 tse_DataMgr.ContentData contentData = new tse_DataMgr.ContentData();
@@ -1008,7 +1008,7 @@ public class TSMLMDataParser : ITSMDataParser
                 }
             }
 
-            XmlNode xmlLMSwitch = xmlLayers[i].SelectSingleNode("switch");
+            XmlNode xmlLMSwitch = xmlPages[i].SelectSingleNode("switch");
             if (xmlLMSwitch != null)
             {
                 tse_DataMgr.LMSwitchData lmSwitchData = new tse_DataMgr.LMSwitchData();
@@ -1089,7 +1089,7 @@ public class TSMLMDataParser : ITSMDataParser
                 page.lmSwitch = lmSwitchData;
             }
 
-            XmlElement xmlGoTo = (XmlElement)xmlLayers[i].SelectSingleNode("goto");
+            XmlElement xmlGoTo = (XmlElement)xmlPages[i].SelectSingleNode("goto");
 
             if (xmlGoTo != null)
             {
@@ -1152,13 +1152,13 @@ public class TSMLMDataParser : ITSMDataParser
 
 	public void LoadXmlObjects(XmlNode xmlObject)
     {
-        XmlNodeList xmlScenes = xmlObject.SelectNodes("node");
+        XmlNodeList xmlObjects = xmlObject.SelectNodes("node");
 
-        for (int i = 0; i < xmlScenes.Count; i++)
+        for (int i = 0; i < xmlObjects.Count; i++)
         {
             tse_DataMgr.ResourceObject resourceObject1 = new tse_DataMgr.ResourceObject();
 
-            XmlElement xElement = (XmlElement)xmlScenes[i];
+            XmlElement xElement = (XmlElement)xmlObjects[i];
             resourceObject1.name = xElement.GetAttribute("name");
 
             // Objects already known to the store keep their earlier definition; the script's entry
@@ -1175,7 +1175,7 @@ public class TSMLMDataParser : ITSMDataParser
             resourceObject1.frame = Util.XMLConvert.ToInt(xElement.GetAttribute("frame"));
             resourceObject1.ex = xElement.GetAttribute("ex");
 
-            XmlNodeList xFrames = xmlScenes[i].SelectNodes("frame");
+            XmlNodeList xFrames = xmlObjects[i].SelectNodes("frame");
             
             // Up to three frame files are kept, in file, file2 and file3; reading stops at the
             // frame attribute count, which must not exceed the number of frame children.
