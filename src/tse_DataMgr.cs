@@ -588,12 +588,12 @@ public class tse_DataMgr : MonoBehaviour
                     // Random.Range with ints excludes the upper bound, so 1 is added to make the
                     // range inclusive. "@100~200" yields 100 to 200.
                     strData = strData.Substring(1);
-                    string[] _temp1 = strData.Split('~');
-                    int iData1 = 0;
-                    int iData2 = 1;
-                    int.TryParse(_temp1[0], out iData1);
-                    int.TryParse(_temp1[1], out iData2);
-                    iData = Random.Range(iData1, iData2 + 1);                    
+                    string[] _range = strData.Split('~');
+                    int iRangeMin = 0;
+                    int iRangeMax = 1;
+                    int.TryParse(_range[0], out iRangeMin);
+                    int.TryParse(_range[1], out iRangeMax);
+                    iData = Random.Range(iRangeMin, iRangeMax + 1);                    
                     // 랜덤복권 구매처리
                     if (Dv_data_left.name == "$로또" && GetVarInt("$소지금") > 100000000 && iData < 1001)
                     {
@@ -999,12 +999,12 @@ public class tse_DataMgr : MonoBehaviour
             if (strData.Substring(0, 1) == "@")
             {
                 strData = strData.Substring(1);
-                string[] _temp1 = strData.Split('~');
-                int iData1 = 0;
-                int iData2 = 1;
-                int.TryParse(_temp1[0], out iData1);
-                int.TryParse(_temp1[1], out iData2);
-                iData = Random.Range(iData1, iData2 + 1);
+                string[] _range = strData.Split('~');
+                int iRangeMin = 0;
+                int iRangeMax = 1;
+                int.TryParse(_range[0], out iRangeMin);
+                int.TryParse(_range[1], out iRangeMax);
+                iData = Random.Range(iRangeMin, iRangeMax + 1);
             }
         }
         else
