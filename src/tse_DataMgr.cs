@@ -749,7 +749,7 @@ public class tse_DataMgr : MonoBehaviour
         int iMax = strCal.Length;
         int i, j;
         char[] temp = _GlobalIf.cond.ToCharArray();
-        char strTemp;
+        char chTemp;
         int iState = 0;
         // and or
         int iClose;
@@ -761,20 +761,20 @@ public class tse_DataMgr : MonoBehaviour
         // condition.
         for (i = 0; i < iMax; )
         {
-            strTemp = temp[i];
+            chTemp = temp[i];
             // 괄호가 나오는 경우
-            if (strTemp == '(')
+            if (chTemp == '(')
             {
                 iClose = 0;
                 // 닫는 괄호가 나올때까지
                 for (j = i; j < iMax; j++)
                 {
-                    strTemp = temp[j];
-                    if (strTemp == '(')
+                    chTemp = temp[j];
+                    if (chTemp == '(')
                     {
                         iClose++;
                     }
-                    if (strTemp == ')')
+                    if (chTemp == ')')
                     {
                         iClose--;
                         if (iClose == 0)
@@ -823,14 +823,14 @@ public class tse_DataMgr : MonoBehaviour
             // 사칙연산으로 연산생성해서 바로 처리
             // 연산이 끝나면 return
 
-            else if (strTemp == '$')
+            else if (chTemp == '$')
             {
                 // A comparison runs from '$' up to the next ')', '|' or '&', or to the end. The
                 // stopping character is left for the next pass, so i is set to j, not j + 1.
                 for (j = i + 1; j < iMax; j++)
                 {
-                    strTemp = temp[j];
-                    if (strTemp == ')' || strTemp == '|' || strTemp == '&')
+                    chTemp = temp[j];
+                    if (chTemp == ')' || chTemp == '|' || chTemp == '&')
                     {
                         break;
                     }
@@ -869,7 +869,7 @@ public class tse_DataMgr : MonoBehaviour
                 i = j;
             }
             // and
-            else if (strTemp == '&')
+            else if (chTemp == '&')
             {
                 // '&' and '|' only set how the next operand is combined with the result so far.
                 // They have no effect until an operand follows.
@@ -877,7 +877,7 @@ public class tse_DataMgr : MonoBehaviour
                 i++;
             }
             // or
-            else if (strTemp == '|')
+            else if (chTemp == '|')
             {
                 iState = 2;
                 i++;
