@@ -304,8 +304,7 @@ public class TSMGMDataParser : ITSMDataParser
         XmlNodeList NodeList = xmlRoot.SelectNodes("node");
         for (int i = 0; i < NodeList.Count; i++)
         {
-            string str = ((XmlElement)NodeList[i]).GetAttribute("name");
-            _db.GetReservedString().Add(str);
+            _db.GetReservedString().Add(((XmlElement)NodeList[i]).GetAttribute("name"));
         }
     }
 
