@@ -645,7 +645,7 @@ public class TSMGMDataParser : ITSMDataParser
         if (lineArray.Length <= 1) { return false; };
 
         // Line 0 is the header row. Its field count is the exact number of fields every data row
-        // must have in GerCsvLine, and its names choose which columns are read.
+        // must have in GetCsvLine, and its names choose which columns are read.
         string[] header = lineArray[0].Split(',');
 
         int row = 1;
@@ -750,7 +750,7 @@ public class TSMGMDataParser : ITSMDataParser
     /// kept when the count already matches, so quoting is only undone when a quoted field holds a
     /// comma.
     /// </summary>
-    private string[] GerCsvLine(int _header, string _line)
+    private string[] GetCsvLine(int _header, string _line)
     {
         string[] values = _line.Split(',');
 
@@ -845,7 +845,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("set") != 0) { break; }
 
-            string[] values = GerCsvLine(_header.Length, _line[row]);
+            string[] values = GetCsvLine(_header.Length, _line[row]);
             if (values == null) { break; }
 
             for (int i = 0; i < _header.Length && i < values.Length; i++)
@@ -932,7 +932,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("love") != 0) { break; }
 
-            string[] values = GerCsvLine(_header.Length, _line[row]);
+            string[] values = GetCsvLine(_header.Length, _line[row]);
             if (values == null) { break; }
 
             for (int i = 0; i < _header.Length && i < values.Length; i++)
@@ -975,7 +975,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("color") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1008,7 +1008,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("messagebox") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1044,7 +1044,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("event") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1084,7 +1084,7 @@ public class TSMGMDataParser : ITSMDataParser
                 if (str1 == "출현조건") { gm.condition = str2; }
                 if (str1 == "실행함수") { gm.func = str2; }
                 // Leading backticks are removed from the scene name: a field that was only the
-                // comma marker is left as ``` by GerCsvLine and is stripped here.
+                // comma marker is left as ``` by GetCsvLine and is stripped here.
                 if (str1 == "이동장면") { gm.scene = str2.TrimStart('`'); }
                 if (str1 == "이동페이지") { int.TryParse(str2, out gm.page); }
             } else
@@ -1110,7 +1110,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("store") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1172,7 +1172,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("promotion") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1232,7 +1232,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("present") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1297,7 +1297,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("msg") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1377,7 +1377,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("msg") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1432,7 +1432,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("quest") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1495,7 +1495,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("vip") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)
@@ -1548,7 +1548,7 @@ public class TSMGMDataParser : ITSMDataParser
             if (_line[row].IndexOf("#") == 0) { continue; }
             if (_line[row].IndexOf("comment") != 0) { break; }
 
-            string[] words = GerCsvLine(_header.Length, _line[row]);
+            string[] words = GetCsvLine(_header.Length, _line[row]);
             if (words == null) { break; }
 
             for (int i = 0; i < _header.Length && i < words.Length; i++)

@@ -169,7 +169,7 @@ public class TSMSYDataParser : ITSMDataParser
 	/// Splits one CSV row into exactly _header fields. Returns null for an empty first field or a
 	/// field count that does not match, and the caller stops loading at that row.
 	/// </summary>
-	string[] GerCsvLine(int _header, string _line)
+	string[] GetCsvLine(int _header, string _line)
 	{
 		string[] line = _line.Split(new char[]{ ','});
 	
@@ -275,7 +275,7 @@ public class TSMSYDataParser : ITSMDataParser
 		{
 			if(_line[iLine].IndexOf("#") == 0) continue;
 				
-			string[] line = GerCsvLine(_header.Length, _line[iLine]);
+			string[] line = GetCsvLine(_header.Length, _line[iLine]);
 		
 			if(line == null)
 				break;
