@@ -234,35 +234,35 @@ public class tse_DataMgr : MonoBehaviour
     /// </summary>
     public void SetVar(string _id, string _data)
     {
-        GlobalVar _GlobalVar = this._GlobalVar.GetData(_id);
+        GlobalVar globalVar = this._GlobalVar.GetData(_id);
         // 없는 변수 새로 생성함
-        if (_GlobalVar.name == null || _GlobalVar.name == "")
+        if (globalVar.name == null || globalVar.name == "")
         {
-            _GlobalVar = new GlobalVar();
-            _GlobalVar.name = _id;
-            _GlobalVar.type = 0;
-            _GlobalVar.def_int = 0;
-            _GlobalVar.data_int = 0;
+            globalVar = new GlobalVar();
+            globalVar.name = _id;
+            globalVar.type = 0;
+            globalVar.def_int = 0;
+            globalVar.data_int = 0;
             // The default is written too, so ResetVar restores this first value.
-            int.TryParse(_data, out _GlobalVar.def_int);
-            int.TryParse(_data, out _GlobalVar.data_int);
+            int.TryParse(_data, out globalVar.def_int);
+            int.TryParse(_data, out globalVar.data_int);
             // New entries go through AddDicData. Existing ones go through SetDicData, because the
             // record is a copy that must be written back.
-            this._GlobalVar.AddDicData(_id, _GlobalVar);
+            this._GlobalVar.AddDicData(_id, globalVar);
             return;
         }
         // 있으면 변수값을 바꿔줌
         else
         {
-            if (_GlobalVar.type == 0) // 여기서 형 구분
+            if (globalVar.type == 0) // 여기서 형 구분
             {
-                int.TryParse(_data, out _GlobalVar.data_int);
+                int.TryParse(_data, out globalVar.data_int);
             }
             else
             {
-                _GlobalVar.data_str = _data;
+                globalVar.data_str = _data;
             }
-            this._GlobalVar.SetDicData(_id, _GlobalVar);
+            this._GlobalVar.SetDicData(_id, globalVar);
         }
     }
     /// <summary>
@@ -272,22 +272,22 @@ public class tse_DataMgr : MonoBehaviour
     /// </summary>
     public void SetVar(string _id, float _data)
     {
-        GlobalVar _GlobalVar = this._GlobalVar.GetData(_id);
+        GlobalVar globalVar = this._GlobalVar.GetData(_id);
         // 없는 변수 새로 생성함
-        if (_GlobalVar.name == null || _GlobalVar.name == "")
+        if (globalVar.name == null || globalVar.name == "")
         {
-            _GlobalVar = new GlobalVar();
-            _GlobalVar.name = _id;
-            _GlobalVar.type = 1;
-            _GlobalVar.def_str = _data.ToString();
-            _GlobalVar.data_str = _data.ToString();
-            this._GlobalVar.AddDicData(_id, _GlobalVar);
+            globalVar = new GlobalVar();
+            globalVar.name = _id;
+            globalVar.type = 1;
+            globalVar.def_str = _data.ToString();
+            globalVar.data_str = _data.ToString();
+            this._GlobalVar.AddDicData(_id, globalVar);
             return;
         }
         else // 있으면 변수값을 바꿔줌
         {
-            _GlobalVar.data_str = _data.ToString();
-            this._GlobalVar.SetDicData(_id, _GlobalVar);
+            globalVar.data_str = _data.ToString();
+            this._GlobalVar.SetDicData(_id, globalVar);
         }
     }
     /// <summary>
@@ -296,30 +296,30 @@ public class tse_DataMgr : MonoBehaviour
     /// </summary>
     public void SetVar(string _id, int _data)
     {
-        GlobalVar _GlobalVar = this._GlobalVar.GetData(_id);
+        GlobalVar globalVar = this._GlobalVar.GetData(_id);
         // 없는 변수 새로 생성함
-        if (_GlobalVar.name == null || _GlobalVar.name == "")
+        if (globalVar.name == null || globalVar.name == "")
         {
-            _GlobalVar = new GlobalVar();
-            _GlobalVar.name = _id;
-            _GlobalVar.type = 0;
-            _GlobalVar.def_int = _data;
-            _GlobalVar.data_int = _data;
-            this._GlobalVar.AddDicData(_id, _GlobalVar);
+            globalVar = new GlobalVar();
+            globalVar.name = _id;
+            globalVar.type = 0;
+            globalVar.def_int = _data;
+            globalVar.data_int = _data;
+            this._GlobalVar.AddDicData(_id, globalVar);
             return;
         }
         // 있으면 변수값을 바꿔줌
         else
         {
-            if (_GlobalVar.type == 0)
+            if (globalVar.type == 0)
             {
-                _GlobalVar.data_int = _data;
+                globalVar.data_int = _data;
             }
             else
             {
-                _GlobalVar.data_str = _data.ToString();
+                globalVar.data_str = _data.ToString();
             }            
-            this._GlobalVar.SetDicData(_id, _GlobalVar);
+            this._GlobalVar.SetDicData(_id, globalVar);
         }
     }
     /// <summary>
@@ -486,13 +486,13 @@ public class tse_DataMgr : MonoBehaviour
             return;
         }
 
-        GlobalFunc _GlobalFunc = this._GlobalFunc.GetData(_name);
-        if (_GlobalFunc.name == "" || _GlobalFunc.name == null)
+        GlobalFunc globalFunc = this._GlobalFunc.GetData(_name);
+        if (globalFunc.name == "" || globalFunc.name == null)
         {
             return;
         }
 
-        string[] _temp = _GlobalFunc.data.Split(';');
+        string[] _temp = globalFunc.data.Split(';');
 
         for (int i = 0; i < _temp.Length; i++)
         {
@@ -736,19 +736,19 @@ public class tse_DataMgr : MonoBehaviour
             return false;
         }
 
-        GlobalIf _GlobalIf = this._GlobalIf.GetData(_name);
-        if (_GlobalIf.name == "" || _GlobalIf.name == null)
+        GlobalIf globalIf = this._GlobalIf.GetData(_name);
+        if (globalIf.name == "" || globalIf.name == null)
         {
             return false;
         }
 
         // 괄호치고 하나씩 검사, 조건문 검사
         // 괄호 안으로 재귀 호출
-        string strCal = _GlobalIf.cond;
+        string strCal = globalIf.cond;
         // An empty condition string skips the loop and returns true.
         int iMax = strCal.Length;
         int i, j;
-        char[] temp = _GlobalIf.cond.ToCharArray();
+        char[] temp = globalIf.cond.ToCharArray();
         char chTemp;
         int iState = 0;
         // and or
