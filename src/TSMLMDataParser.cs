@@ -305,7 +305,7 @@ public class TSMLMDataParser : ITSMDataParser
 
         // The first row names the columns; every later row is read by matching its cells to these
         // names by position.
-        string[] reads = lines[0].Split(','); // column
+        string[] header = lines[0].Split(','); // column
         
         for (int j = 1; j < lines.Length; j++)
         {
@@ -319,7 +319,7 @@ public class TSMLMDataParser : ITSMDataParser
 
             // This repair only runs when the plain split disagrees with the header's column count,
             // so a row whose quoted commas happen to balance the count is never re-split.
-            if (values.Length != reads.Length)
+            if (values.Length != header.Length)
             {
                 string strLine = lines[j];
 
@@ -383,7 +383,7 @@ public class TSMLMDataParser : ITSMDataParser
                     }
                 }
 
-                if (values.Length != reads.Length)
+                if (values.Length != header.Length)
                 {                  
                     Debug.Log("in coreccect");
                 }
@@ -398,17 +398,17 @@ public class TSMLMDataParser : ITSMDataParser
             // Columns for other languages are skipped through CheckLanguage and CheckHeader, so
             // only the scene, page, and the header and text of the chosen language set sHead and
             // sText.
-            for (int i = 0; i < reads.Length && i < values.Length; i++)
+            for (int i = 0; i < header.Length && i < values.Length; i++)
             {
-                if (CheckLanguage(reads[i], iLang))
+                if (CheckLanguage(header[i], iLang))
                     continue;
 
-                if (CheckHeader(reads[i], iLang))
+                if (CheckHeader(header[i], iLang))
                     continue;
                 
                 string getTxt = values[i];
 
-                if (reads[i] == "scene")
+                if (header[i] == "scene")
                 {
                     // A leading backtick on the scene name is stripped, so `intro and intro refer
                     // to the same scene.
@@ -422,32 +422,32 @@ public class TSMLMDataParser : ITSMDataParser
                     }
                 }
 
-                if (reads[i] == "page")
+                if (header[i] == "page")
                 {
                     int.TryParse(getTxt, out iPage);
                 }
 
-                if (reads[i] == "head_kr")
+                if (header[i] == "head_kr")
                 {
                     if (sHead != getTxt) sHead = getTxt;
                 }
 
-                if (reads[i] == "head_en")
+                if (header[i] == "head_en")
                 {
                     if (sHead != getTxt) sHead = getTxt;
                 }
 
-                if (reads[i] == "head_tw")
+                if (header[i] == "head_tw")
                 {
                     if (sHead != getTxt) sHead = getTxt;
                 }
 
-                if (reads[i] == "head_cn")
+                if (header[i] == "head_cn")
                 {
                     if (sHead != getTxt) sHead = getTxt;
                 }
 
-                if (reads[i] == "korean")
+                if (header[i] == "korean")
                 {
                     // A quoted cell loses its outer quotes and has doubled quotes collapsed,
                     // following CSV escaping. Example: "say ""hi""" becomes say "hi".
@@ -461,7 +461,7 @@ public class TSMLMDataParser : ITSMDataParser
                     sText = getTxt;
                 }
 
-                if (reads[i] == "english")
+                if (header[i] == "english")
                 {
                     if (getTxt.Length > 1 && getTxt.IndexOf('"') == 0)
                     {
@@ -473,7 +473,7 @@ public class TSMLMDataParser : ITSMDataParser
                     sText = getTxt;
                 }
                 
-                if (reads[i] == "zh-tw")
+                if (header[i] == "zh-tw")
                 {
                     if (getTxt.Length > 1 && getTxt.IndexOf('"') == 0)
                     {
@@ -485,7 +485,7 @@ public class TSMLMDataParser : ITSMDataParser
                     sText = getTxt;
                 }
 
-                if (reads[i] == "zh-cn")
+                if (header[i] == "zh-cn")
                 {
                     if (getTxt.Length > 1 && getTxt.IndexOf('"') == 0)
                     {
