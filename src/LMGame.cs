@@ -137,7 +137,7 @@ public class LMGame : MonoBehaviour
     private int _wallet_base;
     private int _wallet_delta;
     private int _money;
-    private int _salley;
+    private int _salary;
     private int _fan_grade;
     private int _fan_member;
     private int _fan_delta;
@@ -3301,7 +3301,7 @@ public class LMGame : MonoBehaviour
         _store = _db.GetVarInt("$편의점자금");
         _wallet_base = _db.GetVarInt("$손님지갑");
         _money = _db.GetVarInt("$소지금");
-        _salley = _db.GetVarInt("$시급");
+        _salary = _db.GetVarInt("$시급");
         _fan_grade = _db.GetVarInt("$팬클럽등급");
         _fan_member = _db.GetVarInt("$팬클럽멤버");
         _fan_delta = _db.GetVarInt("$팬클럽증가율");
