@@ -1407,7 +1407,7 @@ public class LMGame : MonoBehaviour
         if (strTrigger == "Phone_Quest")
         {
             _scene._sound.PlayUI("click");
-            int cout = 0;
+            int count = 0;
             int iDay = _db.GetVarInt("$영업일");
 
             _Phone._Quest_Node[0].gameObject.SetActive(false);
@@ -1424,29 +1424,29 @@ public class LMGame : MonoBehaviour
                     && tQuest.clear == 0
                     )
                 {
-                    _Phone._Quest_Node[cout].gameObject.SetActive(true);
-                    _Phone._Quest_ID[cout] = tQuest.id;
-                    _Phone._Quest_Obj[cout]._name.text = tQuest.name;
-                    _Phone._Quest_Obj[cout]._story.text = tQuest.text_start;
-                    _Phone._Quest_Obj[cout]._reward.text = tQuest.desc_r;
-                    _Phone._Quest_Obj[cout]._char.overrideSprite = Resources.Load<Sprite>(LMUtil.LoadGameFilePath + _db.GetGMVipFile(tQuest.vip));
+                    _Phone._Quest_Node[count].gameObject.SetActive(true);
+                    _Phone._Quest_ID[count] = tQuest.id;
+                    _Phone._Quest_Obj[count]._name.text = tQuest.name;
+                    _Phone._Quest_Obj[count]._story.text = tQuest.text_start;
+                    _Phone._Quest_Obj[count]._reward.text = tQuest.desc_r;
+                    _Phone._Quest_Obj[count]._char.overrideSprite = Resources.Load<Sprite>(LMUtil.LoadGameFilePath + _db.GetGMVipFile(tQuest.vip));
                     if (_db.GMIf(tQuest.condition_end))
                     {
-                        _Phone._Quest_Obj[cout]._state.gameObject.SetActive(true);
-                        _Phone._Quest_Obj[cout]._image.gameObject.SetActive(false);
+                        _Phone._Quest_Obj[count]._state.gameObject.SetActive(true);
+                        _Phone._Quest_Obj[count]._image.gameObject.SetActive(false);
                     }
                     else
                     {
-                        _Phone._Quest_Obj[cout]._state.gameObject.SetActive(false);
-                        _Phone._Quest_Obj[cout]._image.gameObject.SetActive(false);
+                        _Phone._Quest_Obj[count]._state.gameObject.SetActive(false);
+                        _Phone._Quest_Obj[count]._image.gameObject.SetActive(false);
                     }
-                    cout++;
+                    count++;
 
-                    if (cout == 5) break;
+                    if (count == 5) break;
                 }
             }
 
-            if (cout == 0)
+            if (count == 0)
             {
                 _Phone._Quest_Notice.text = _db.GetSytemStr("game_31");
             }
