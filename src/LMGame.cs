@@ -926,15 +926,15 @@ public class LMGame : MonoBehaviour
             }
 
             // Playtime is the saved total plus seconds since app start. Unparsable saved text
-            // counts as 0 because TryParse leaves ick at 0.
-            int ick = 0;
-            int.TryParse(_scene._save.GetInit("playtime"), out ick);
-            ick += (int)Time.time;
-            if (ick > 7200)
+            // counts as 0 because TryParse sets playtime to 0.
+            int playtime = 0;
+            int.TryParse(_scene._save.GetInit("playtime"), out playtime);
+            playtime += (int)Time.time;
+            if (playtime > 7200)
             {
                 _scene.OnGameAchieve(1);
             }
-            if (ick > 72000)
+            if (playtime > 72000)
             {
                 _scene.OnGameAchieve(2);
             }
