@@ -938,8 +938,7 @@ public class LMGame : MonoBehaviour
             {
                 _scene.OnGameAchieve(2);
             }
-            int ic = _scene._save.GetItemClearCount("ep");
-            if (_scene._save.GetItemCount("ep") == ic)
+            if (_scene._save.GetItemCount("ep") == _scene._save.GetItemClearCount("ep"))
             {
                 _scene.OnGameAchieve(2);
             }

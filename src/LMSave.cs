@@ -985,8 +985,7 @@ public class LMSave
 
                     // The achievement checks run only on a first unlock and after _clear is set,
                     // so the new item counts. They run whatever _type was passed.
-                    int _cntep = GetItemClearCount("ep");
-                    if (GetItemCount("ep") == _cntep)
+                    if (GetItemCount("ep") == GetItemClearCount("ep"))
                         _scene.OnGameAchieve(2);
                     // The ids are zero-based block offsets, not the rows' _id fields. Offset 28 is
                     // the row with _id 29 (scene "2-26E"), 54 is _id 55 ("3-28E"), and 73 is _id
