@@ -506,8 +506,6 @@ public class LMGame : MonoBehaviour
         int i = iStore;
         int j;
 
-        int iDay = _db.GetVarInt("$영업일");
-
         for (j = 0; j < _Shop_Slot_btn.Count; j++)
         {
             _Shop_Slot_btn[j].gameObject.SetActive(false);
@@ -1407,7 +1405,6 @@ public class LMGame : MonoBehaviour
         {
             _scene._sound.PlayUI("click");
             int count = 0;
-            int iDay = _db.GetVarInt("$영업일");
 
             _Phone._Quest_Node[0].gameObject.SetActive(false);
             _Phone._Quest_Node[1].gameObject.SetActive(false);
@@ -1491,7 +1488,6 @@ public class LMGame : MonoBehaviour
             _Phone._Msg_Select.SetActive(true);
             _Phone._Msg_Chat.SetActive(false);
 
-            int iDay = _db.GetVarInt("$영업일");
             _Phone._Msg_Char_ID1 = 0;
             _Phone._Msg_Char_ID2 = 0;
             _Phone._Msg_Char_ID3 = 0;
@@ -2273,7 +2269,6 @@ public class LMGame : MonoBehaviour
     public void UpdatePhonePresent(int iSlot)
     {
         int j = 0;
-        int iDay = _db.GetVarInt("$영업일");
         _Ani_Detail_Slot = iSlot;
 
         _Phone._Present_Node[0].gameObject.SetActive(false);

@@ -1032,7 +1032,6 @@ public class LMSave
     public int CheckItem(string _type, int _id)
     {
         int idx = GetType2ID(_type, _id);
-        int cnt = GetItemCount(_type);
 
         if (idx > -1)
         {
