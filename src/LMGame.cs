@@ -503,7 +503,6 @@ public class LMGame : MonoBehaviour
     public void OnSetShopSlot(int iStore)
     {
         _Shop_Slot = iStore;
-        int i = iStore;
         int j;
 
         for (j = 0; j < _Shop_Slot_btn.Count; j++)
@@ -523,7 +522,7 @@ public class LMGame : MonoBehaviour
             // Null records are skipped and do not take a slot.
             if (tStore != null
                 && tStore.dlc == _dlc
-                && tStore.locate == i
+                && tStore.locate == iStore
                 )
             {
                 if (_db.GMIf(tStore.condition))
