@@ -697,9 +697,9 @@ public class LMGame : MonoBehaviour
         int j;
         int i;
 
-        int count1 = 0;
-        int count2 = 0;
-        int count3 = 0;
+        int notRunCount = 0;
+        int listedCount = 0;
+        int totalPrice = 0;
 
         for (j = 0; j < _Shop_Slot_btn.Count; j++)
         {
@@ -857,11 +857,9 @@ public class LMGame : MonoBehaviour
 
                     _Shop_Slot_btn[j].interactable = true;
                     _Shop_Slot_btn[j].gameObject.SetActive(true);
-                    // count3 is the total price, count1 counts promotions not yet run today, and
-                    // count2 counts listed promotions.
-                    count3 += tPromotion.money;
-                    if (tPromotion.use != iDay) count1++;
-                    count2++;
+                    totalPrice += tPromotion.money;
+                    if (tPromotion.use != iDay) notRunCount++;
+                    listedCount++;
                     j++;
                 }
             }
@@ -869,10 +867,10 @@ public class LMGame : MonoBehaviour
 
         // Buy-all appears only when all nine are listed, none has run today, and the store can pay
         // the total. For example, nine promotions at 1000 each need _store of at least 9000.
-        if (count2 == 9 && count1 == 9 && _store >= count3)
+        if (listedCount == 9 && notRunCount == 9 && _store >= totalPrice)
         {
             _Shop_All_obj._name.text = _db.GetSytemStr("game_72");
-            _Shop_All_obj._money.text = getMoney(count3);
+            _Shop_All_obj._money.text = getMoney(totalPrice);
             _Shop_All_obj._text.text = _db.GetSytemStr("game_73");
             _Shop_All_obj._sale.gameObject.SetActive(false);
             _Shop_All_obj._quest.gameObject.SetActive(false);
