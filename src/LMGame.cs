@@ -3152,7 +3152,7 @@ public class LMGame : MonoBehaviour
     private System.Collections.IEnumerator Shopopen()
     {
         float time = Time.time;
-        float _one = 1f;
+        float secondsPerDay = 1f;
 
         UpdateData();
 
@@ -3223,11 +3223,11 @@ public class LMGame : MonoBehaviour
         {
             time = Time.time;
             _scene._sound.PlayUI("shop_open");
-            while (Time.time - time < _one)
+            while (Time.time - time < secondsPerDay)
             {
-                int tPosCostomer = (int)((tCostomer * (Time.time - time)) / _one);
-                int tPosStore = (int)((tStore * (Time.time - time)) / _one);
-                int tPosWeek = (int)((tWeek * (Time.time - time)) / _one);
+                int tPosCostomer = (int)((tCostomer * (Time.time - time)) / secondsPerDay);
+                int tPosStore = (int)((tStore * (Time.time - time)) / secondsPerDay);
+                int tPosWeek = (int)((tWeek * (Time.time - time)) / secondsPerDay);
 
                 if (_language == 1)
                 {
