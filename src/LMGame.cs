@@ -1247,9 +1247,9 @@ public class LMGame : MonoBehaviour
                         _Phone._Act_ID[j] = tEvent.id;
                         _Phone._Act_Title[j].text = tEvent.name;
 
-                        // These event ids pay money rather than cost it, and OnClickPhone and
-                        // OnConfirmPhone treat the same ids as income. The four lists must stay in
-                        // step.
+                        // Events 79, 116, 155 and 184 pay money rather than cost it, and
+                        // OnClickPhone and OnConfirmPhone treat the same ids as income. The three
+                        // lists must stay in step.
                         if (tEvent.id == 29) _Phone._Act_Desc[j].text = _db.GetSytemStr("game_25_0") + "<color='#ff0000'>+ " + getMoney(_db.GetGmbase().end_p_bonus) + "</color>" + _db.GetSytemStr("game_25_1");
                         else if (tEvent.id == 57) _Phone._Act_Desc[j].text = _db.GetSytemStr("game_26_0") + "<color='#ff0000'>+ " + getMoney(_db.GetGmbase().end_a_bonus) + "</color>" + _db.GetSytemStr("game_26_1");
                         else if (tEvent.id == 76) _Phone._Act_Desc[j].text = _db.GetSytemStr("game_27_0") + "<color='#ff0000'>+ " + _db.GetGmbase().end_b_bonus.ToString() + "</color>" + _db.GetSytemStr("game_27_1");
@@ -3843,7 +3843,7 @@ public class LMGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Redraws the header and fan panel. The week counter shows days left to payday using the same
+    /// Redraws the header and fan panel. The week counter shows weeks left to payday using the same
     /// 4-week cycle as the papers.
     /// </summary>
     public void UpdateUI()
