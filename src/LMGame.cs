@@ -2663,7 +2663,7 @@ public class LMGame : MonoBehaviour
 
         if (_Ani_Phone_State == "Phone_Some")
         {
-            int j;
+            int love;
             string strCharacter = "";
 
             _Phone._Some_Check1.SetActive(false);
@@ -2679,24 +2679,24 @@ public class LMGame : MonoBehaviour
             if (strCharacter != "")
             {
                 _scene._sound.PlayUI("click");
-                j = _db.GetVarInt("$" + strCharacter + "호감도");
+                love = _db.GetVarInt("$" + strCharacter + "호감도");
 
                 _Phone._Some_Phone.overrideSprite = Resources.Load<Sprite>(LMUtil.LoadGameFilePath + "heroine_portrait_" + _id.ToString());
 
-                if (j < 10)
+                if (love < 10)
                 {
-                    _Phone._Some_Love.text = _db.GetSytemStr("game_49") + " :      " + j.ToString() + "%";
+                    _Phone._Some_Love.text = _db.GetSytemStr("game_49") + " :      " + love.ToString() + "%";
                 }
-                else if (j < 100)
+                else if (love < 100)
                 {
-                    _Phone._Some_Love.text = _db.GetSytemStr("game_49") + " :     " + j.ToString() + "%";
+                    _Phone._Some_Love.text = _db.GetSytemStr("game_49") + " :     " + love.ToString() + "%";
                 }
                 else
                 {
                     _Phone._Some_Love.text = _db.GetSytemStr("game_49") + " :    100%";
                 }
 
-                _Phone._Some_Text.text = _db.GetGMLoveText(_id, j).Replace("\\n", "\n");
+                _Phone._Some_Text.text = _db.GetGMLoveText(_id, love).Replace("\\n", "\n");
             }
         }
 
