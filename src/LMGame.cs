@@ -2805,17 +2805,17 @@ public class LMGame : MonoBehaviour
     /// </summary>
     public void OnOpen()
     {
-        bool bChange = false;
+        bool bStocked = false;
         for (int i = 0; i < _object.Length; i++)
         {
             if (_object[i] != null)
             {
-                bChange = true;
+                bStocked = true;
                 break;
             }
         }
 
-        if (bChange)
+        if (bStocked)
         {
             _scene.setMsg(10);
             return;
