@@ -3092,24 +3092,24 @@ public class LMGame : MonoBehaviour
         float fullTime = 0.5f;
         float tPosWay;
 
-        float tTop = 0f;
-        float tLocal = 2f;
+        float tAlpha = 0f;
+        float tScale = 2f;
 
         while (Time.time - time < fullTime)
         {
             tPosWay = (Time.time - time) / fullTime;
-            tTop = tPosWay;
-            tLocal = 2 - (tPosWay * 1f);
+            tAlpha = tPosWay;
+            tScale = 2 - (tPosWay * 1f);
 
             if (iItem < 10)
             {
-                _Shop_Request_Image[iItem].color = new Color(1f, 1f, 1f, tTop);
-                _Shop_Request_Image[iItem].rectTransform.localScale = new Vector3(tLocal, tLocal, 1f);
+                _Shop_Request_Image[iItem].color = new Color(1f, 1f, 1f, tAlpha);
+                _Shop_Request_Image[iItem].rectTransform.localScale = new Vector3(tScale, tScale, 1f);
             }
             else
             {
-                _Shop_Back_Image[iItem - 10].color = new Color(1f, 1f, 1f, tTop);
-                _Shop_Back_Image[iItem - 10].rectTransform.localScale = new Vector3(tLocal, tLocal, 1f);
+                _Shop_Back_Image[iItem - 10].color = new Color(1f, 1f, 1f, tAlpha);
+                _Shop_Back_Image[iItem - 10].rectTransform.localScale = new Vector3(tScale, tScale, 1f);
             }
 
             yield return null;
