@@ -3248,8 +3248,9 @@ public class LMGame : MonoBehaviour
                 _Open_Cash.text = getMoney(iStore + tPosStore);
                 _Open_Week.text = getMoney(iWeek + tPosWeek);
 
-                // Skip stops only the current day's animation. The outer loop still adds every
-                // day, so totals stay the same.
+                // Skip stays set until the week ends, so this and every later day stop after
+                // one pass without waiting. The outer loop still adds every day, so totals stay
+                // the same.
                 if (_Shopskip) break;
 
                 yield return null;
