@@ -981,7 +981,7 @@ public class LMGame : MonoBehaviour
             int Sales = (_wallet_base + _wallet_delta) * costomer * 7;
             // Divides before multiplying, so up to 99 of sales is lost to truncation per week.
             int Revenue = Sales / 100 * _profit;
-            int Revenue2 = _store + Revenue;
+            int Funds = _store + Revenue;
 
             _db.SetVar("$전주손님", costomer);
             _db.SetVar("$전주매출", Sales);
@@ -994,10 +994,10 @@ public class LMGame : MonoBehaviour
             strPlus = strPlus + _profit.ToString() + "%\n";
             strPlus = strPlus + getMoney(Revenue) + "\n";
             strPlus += "\n";
-            strPlus = strPlus + getMoney(Revenue2) + "\n";
+            strPlus = strPlus + getMoney(Funds) + "\n";
             _Paper_b_Store.text = strPlus;
 
-            _db.SetVar("$편의점자금", Revenue2);
+            _db.SetVar("$편의점자금", Funds);
             // Only costomer_In percent of the week's promotion boost stays permanently. With a
             // delta of 50 and a rate of 20, daily customers rise by 10.
             _costomer_day += _costomer_delta * _base.costomer_In / 100;
@@ -1030,10 +1030,10 @@ public class LMGame : MonoBehaviour
                 strPlus += "\n";
                 int tax = Salary * _base.tax_i / 100;
                 strPlus = strPlus + getMoney(tax) + "\n";
-                int tax2 = _db.GetGmIncomeTax(Salary);
-                strPlus = strPlus + getMoney(tax2) + "\n";
+                int incomeTax = _db.GetGmIncomeTax(Salary);
+                strPlus = strPlus + getMoney(incomeTax) + "\n";
                 strPlus += "\n";
-                Salary = Salary - tax - tax2;
+                Salary = Salary - tax - incomeTax;
                 strPlus = strPlus + getMoney(Salary) + "\n";
                 _Paper_b_Salary1.text = strPlus;
 
@@ -1093,7 +1093,7 @@ public class LMGame : MonoBehaviour
             int costomer = _costomer_day + _costomer_delta;
             int Sales = (_wallet_base + _wallet_delta) * costomer * 7;
             int Revenue = Sales / 100 * _profit;
-            int Revenue2 = _store + Revenue;
+            int Funds = _store + Revenue;
 
             _db.SetVar("$전주손님", costomer);
             _db.SetVar("$전주매출", Sales);
@@ -1106,10 +1106,10 @@ public class LMGame : MonoBehaviour
             strPlus = strPlus + _profit.ToString() + "%\n";
             strPlus = strPlus + getMoney(Revenue) + "\n";
             strPlus += "\n";
-            strPlus = strPlus + getMoney(Revenue2) + "\n";
+            strPlus = strPlus + getMoney(Funds) + "\n";
             _Paper_s_Store.text = strPlus;
 
-            _db.SetVar("$편의점자금", Revenue2);
+            _db.SetVar("$편의점자금", Funds);
             _costomer_day += _costomer_delta * _base.costomer_In / 100;
             _db.SetVar("$손님수", _costomer_day);
             _db.SetVar("$손님변화", 0);
