@@ -1,4 +1,4 @@
-// The in-game console (J53-J55): typed lines go to tse_ui_Console.onInputText, as the player sends them.
+// The in-game console: typed lines go to tse_ui_Console.onInputText, as the player sends them.
 using System.IO;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// The data rules the jobs rest on, through the game's own data manager after a real boot (the
+// The data rules the game rests on, through the game's own data manager after a real boot (the
 // shipped script.xml, game.csv and system.csv are loaded). Expressions are in the script's own
 // syntax: SubFunc/RunFunc and CheckIf/OneIf for the novel's script, GMFunc/GMIf for game data.
 using System.Linq;

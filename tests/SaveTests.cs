@@ -1,4 +1,4 @@
-// Issue 10 (J26-J34): save and load slots, settings and play time in init.tss, unlock records in
+// Save and load slots, settings and play time in init.tss, unlock records in
 // data.tss, the gallery and replay, screen capture, full screen / window.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Script playback (jobs J11-J25): the new-game scene 1-01 and its follow-ups, played as a player would.
+// Script playback: the new-game scene 1-01 and its follow-ups, played as a player would.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 7: intro, title and the chapter starts, DLC packs, resume, quit, back to title, language, message box.
+// Intro, title and the chapter starts, DLC packs, resume, quit, back to title, language, message box.
 using System;
 using System.IO;
 using System.IO.Compression;

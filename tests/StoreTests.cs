@@ -1,4 +1,4 @@
-// The store game and the phone (jobs J35-J51), through the scene as the player builds it.
+// The store game and the phone, through the scene as the player builds it.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The engine test scenes (J56-J59): scene_test and scene_test2, as the player builds them.
+// The engine test scenes: scene_test and scene_test2, as the player builds them.
 using System;
 using System.IO;
 using UnityEngine;
