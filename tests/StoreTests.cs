@@ -48,7 +48,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J35_TheScriptsEndReachesTheHubWithItsLabelsShelvesCustomersPhoneAndGuide()
+	public void TheScriptsEndReachesTheHubWithItsLabelsShelvesCustomersPhoneAndGuide()
 	{
 		Game.Title();
 		Game.Do("call LMTitle.setBtn 0", "call LMTitle.setTrigger Off", "xotldkakstp");
@@ -68,7 +68,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J36_StockingAShelfChargesTheFundAndShowsItsSprite()
+	public void StockingAShelfChargesTheFundAndShowsItsSprite()
 	{
 		Hub();
 		string list = Game.Do("call LMGame.OnSetShop 1", "call LMGame.OnSetShopSlot 1");
@@ -93,7 +93,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J37_PromotionsAndTheBuyAllOfAllNine()
+	public void PromotionsAndTheBuyAllOfAllNine()
 	{
 		Hub();
 		Stock(1, 2, 3, 4, 5, 6, 7, 8, 9);
@@ -117,7 +117,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J37_OnePromotionAsksFifteenAndAddsItsCustomers()
+	public void OnePromotionAsksFifteenAndAddsItsCustomers()
 	{
 		Hub();
 		Stock(1);
@@ -133,7 +133,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J38_OpeningTheWeekCountsSevenDaysThenShowsThePaper()
+	public void OpeningTheWeekCountsSevenDaysThenShowsThePaper()
 	{
 		Hub();
 		Game.Do("call LMGame.OnOpen");
@@ -161,7 +161,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J39_EveryFourthWeekThePayPaperTakesInsuranceIncomeTaxAndLivingCosts()
+	public void EveryFourthWeekThePayPaperTakesInsuranceIncomeTaxAndLivingCosts()
 	{
 		Hub();
 		Stock(1);
@@ -186,7 +186,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J40_VisitorsStandAtStockedShelvesAndTalkInBubbles()
+	public void VisitorsStandAtStockedShelvesAndTalkInBubbles()
 	{
 		Hub();
 		Assert.Equal(Game.DB.GetGMQuest(1).vip, G._Shop_Char_ID[1]);         // the quest giver
@@ -211,7 +211,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J41_AQuestIsOfferedAcceptedAndRewarded()
+	public void AQuestIsOfferedAcceptedAndRewarded()
 	{
 		Hub();
 		Game.Do("call LMGame.OnSetQuest 0");
@@ -237,7 +237,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J42_ThePhoneHomeLocksButtonsAndMarksNewMessagesAndOutings()
+	public void ThePhoneHomeLocksButtonsAndMarksNewMessagesAndOutings()
 	{
 		Hub();
 		Game.Do("call LMGame.setPhoneTrigger Phone_Main");
@@ -259,7 +259,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J43_AnOutingCostsItsMoneyAndPlaysItsScene()
+	public void AnOutingCostsItsMoneyAndPlaysItsScene()
 	{
 		Hub();
 		Game.Do("call LMGame.setPhoneTrigger Phone_Action");
@@ -284,7 +284,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J44_AGiftRaisesAffectionOpensItsChatAndOnlyOneADay()
+	public void AGiftRaisesAffectionOpensItsChatAndOnlyOneADay()
 	{
 		Hub();
 		Game.Do("call LMGame.setPhoneTrigger Phone_Present");
@@ -302,7 +302,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J45_TheMessengerAddsBubblesImagesAndEndsTheThread()
+	public void TheMessengerAddsBubblesImagesAndEndsTheThread()
 	{
 		Hub();
 		Game.Do("call LMGame.setPhoneTrigger Phone_Msg");
@@ -323,7 +323,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J46_TheAffectionViewShowsPortraitPercentAndText()
+	public void TheAffectionViewShowsPortraitPercentAndText()
 	{
 		Hub();
 		string shown = Game.Do("call LMGame.setPhoneTrigger Phone_Some");
@@ -338,7 +338,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J47_TheBonusInfoListsTheEndingBonusesCarriedOver()
+	public void TheBonusInfoListsTheEndingBonusesCarriedOver()
 	{
 		Hub();
 		Game.Do("call LMGame.setPhoneTrigger Phone_Info");
@@ -356,7 +356,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J48_TheFanClubAppearsAfterItsEventGrowsWeeklyAndTakesGifts()
+	public void TheFanClubAppearsAfterItsEventGrowsWeeklyAndTakesGifts()
 	{
 		Hub(1);
 		Assert.False(G._Fan.activeSelf);
@@ -376,7 +376,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J49_ThePointCardIsMadeThenUpgradedUnlockingAnItem()
+	public void ThePointCardIsMadeThenUpgradedUnlockingAnItem()
 	{
 		Hub(2);
 		Assert.False(G._Sq.activeSelf);
@@ -401,7 +401,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J50_ADeliveryScalesItsRequestItemIntoTheStore()
+	public void ADeliveryScalesItsRequestItemIntoTheStore()
 	{
 		Hub(3);
 		Game.Do("call LMGame.setPhoneTrigger Phone_Present");
@@ -420,7 +420,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void J51_TheGuideShowsOnePageAtATimeAndEachOnce()
+	public void TheGuideShowsOnePageAtATimeAndEachOnce()
 	{
 		Hub();
 		Assert.True(G._Guide_Page[0].activeSelf);
