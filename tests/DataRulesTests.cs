@@ -106,7 +106,7 @@ public class DataRulesTests
 	[InlineData("$없음==0", false)]            // an undeclared left side
 	[InlineData("$영업일==2|$영업일==1", true)]
 	[InlineData("$영업일==1&$영업일==2", false)]
-	[InlineData("$영업일==1&(no)", false)]     // the mended slip: A & (false group) is false
+	[InlineData("$영업일==1&(no)", false)]     // A & (false group) is false
 	[InlineData("$영업일==1&(yes)", true)]
 	[InlineData("$영업일==2|(yes)", true)]
 	[InlineData("$영업일==2|(no)", false)]
@@ -135,7 +135,7 @@ public class DataRulesTests
 	[InlineData("$nothing==0", false)]
 	[InlineData("$day==2|$day==1", true)]
 	[InlineData("$day==1#$day==2", false)]
-	[InlineData("$day==1#($day==2)", false)]    // the mended slip: A # (false group) is false
+	[InlineData("$day==1#($day==2)", false)]    // A # (false group) is false
 	[InlineData("$day==1#($day==1)", true)]
 	[InlineData("$day==2|($day==1)", true)]
 	[InlineData("($day==1)#$money>=100000", true)]
