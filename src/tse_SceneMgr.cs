@@ -26,7 +26,7 @@ public class tse_SceneMgr : MonoBehaviour
 {
     private TSMLMDataParser xmlDataParser = new TSMLMDataParser();
     private TSMGMDataParser xmlGameParser = new TSMGMDataParser();
-    private TSMSYDataParser xmlSytemParser = new TSMSYDataParser();
+    private TSMSYDataParser xmlSystemParser = new TSMSYDataParser();
 
     public LMSave _save = new LMSave();
 
@@ -114,7 +114,7 @@ public class tse_SceneMgr : MonoBehaviour
 
         xmlDataParser.LoadXMLData("script");
         xmlGameParser.LoadCsvData("game");
-        xmlSytemParser.LoadCsvData("system");
+        xmlSystemParser.LoadCsvData("system");
 
         tse_GameMgr.GetInstance.SetSceneMgr(this);
 
@@ -570,7 +570,7 @@ public class tse_SceneMgr : MonoBehaviour
         // Have to load strings from CSV files
         xmlDataParser.LoadCSVLanguage("story", _language);
         xmlGameParser.LoadCsvLanguage("data", _language);
-        xmlSytemParser.LoadCsvLanguage("system", _language);
+        xmlSystemParser.LoadCsvLanguage("system", _language);
 
         _game.setLanguage(_language);
         _text.setKey(_language);
