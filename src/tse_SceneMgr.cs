@@ -1876,12 +1876,12 @@ public class tse_SceneMgr : MonoBehaviour
             if (sCheck[i] != "")
             {
                 int j;
-                ReadOnlyCollection<tse_DataMgr.ImageData> _instImgIn = _sceneNode.pageList.GetListData()[pCheck[i]].imageListIn.GetListData();
-                for (j = 0; j < _instImgIn.Count; j++)
+                ReadOnlyCollection<tse_DataMgr.ImageData> pageImgIn = _sceneNode.pageList.GetListData()[pCheck[i]].imageListIn.GetListData();
+                for (j = 0; j < pageImgIn.Count; j++)
                 {
-                    if (_instImgIn[j].name == sCheck[i])
+                    if (pageImgIn[j].name == sCheck[i])
                     {
-                        _imagePool[i].setFadein(_instImgIn[j], true, _language);
+                        _imagePool[i].setFadein(pageImgIn[j], true, _language);
                         break;
                     }
                 }
