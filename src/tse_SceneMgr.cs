@@ -1379,7 +1379,7 @@ public class tse_SceneMgr : MonoBehaviour
     private GameObject NewImagePooledObj(int _id)
     {
         // 1. Object 생성
-        GameObject _newImage = Instantiate(_imageTemplate) as GameObject;
+        GameObject _newImage = Instantiate(_imageTemplate);
         LMImage lmImage = _newImage.GetComponent<LMImage>();
         lmImage.setSceneMgr(this, _id);
 
@@ -2690,7 +2690,7 @@ public class tse_SceneMgr : MonoBehaviour
         for (int px = 0; px < rpixels.Length; px++)
         {
             rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth) * xf + xoff,
-                            incY * ((float)Mathf.Floor(px / targetWidth)) * yf + yoff);
+                            incY * Mathf.Floor(px / targetWidth) * yf + yoff);
         }
 
         result.SetPixels(rpixels, 0);
