@@ -682,7 +682,7 @@ public class tse_SceneMgr : MonoBehaviour
             if (_inst < 0)
             {
                 // Step -1 is the start of a page. It caches the page node and its in and out image
-                // lists, logs the comment commands, marks the page as seen in all four episode
+                // lists, runs the comment commands, marks the page as seen in all four episode
                 // lists and autosaves to slot 999. Replay never autosaves.
                 _pageNode = _sceneNode.pageList.GetListData()[_page];
 
@@ -1373,7 +1373,7 @@ public class tse_SceneMgr : MonoBehaviour
     }
 
     //LMProj
-    // ! _prefab_img :  image object 생성
+    // ! _imageTemplate :  image object 생성
     // @ Pooling
 
     private GameObject NewImagePooledObj(int _id)
@@ -2720,7 +2720,7 @@ public class tse_SceneMgr : MonoBehaviour
         // empty scene.
         if (sv[0] == "tse_save_v_10")
         {
-            // 최신
+            // 과거
             for (int i = 1; i < sv.Length; i++)
             {
                 string[] _svn = sv[i].Split(new string[] { "////" }, System.StringSplitOptions.None);
@@ -2867,7 +2867,7 @@ public class tse_SceneMgr : MonoBehaviour
         // there.
         if (sv[0] == "tse_save_v_12")
         {
-            // 과거
+            // 최신
             for (int i = 1; i < sv.Length; i++)
             {
                 string[] _svn = sv[i].Split(new string[] { "////" }, System.StringSplitOptions.None);
