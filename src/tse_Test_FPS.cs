@@ -34,7 +34,6 @@ public class tse_Test_FPS : MonoBehaviour
 			oneTime -= 1;
 		}
 
-		string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-		_uiLabel.text = text;
+		_uiLabel.text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
 	}
 }

@@ -35,8 +35,7 @@ public class tse_Test_Mask : MonoBehaviour
 	{
 		// _per climbs from 0 to 2 over 2*_Time seconds. The alpha rises for the first half and
 		// falls for the second, e.g. with _Time 1 and _per 1.5 the alpha is 0.5.
-		float _offtime = Time.deltaTime / _Time;
-		_per += _offtime;
+		_per += Time.deltaTime / _Time;
 
 		if( _per >= 2.0f )
 			_per = 0.0f;
@@ -87,9 +86,7 @@ public class tse_Test_Mask : MonoBehaviour
             {
                 Debug.Log(www.isDone);
 
-                AudioClip myClip = DownloadHandlerAudioClip.GetContent(www);
-
-				_audio.clip = myClip;
+				_audio.clip = DownloadHandlerAudioClip.GetContent(www);
 				_audio.Play();
 
 			}
