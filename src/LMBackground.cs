@@ -514,8 +514,8 @@ public class LMBackground : MonoBehaviour
 		float _HE = 0.0f;
 		float _VE = 0.0f;
 
-		float _full = ( float )_data.time / 1000.0f;
-		float _move = ( float )_data.move / 1000.0f;
+		float _full = _data.time / 1000.0f;
+		float _move = _data.move / 1000.0f;
 
 		if( _full < 0.0f ) _full = -_full;
 
@@ -648,8 +648,8 @@ public class LMBackground : MonoBehaviour
 		float _HE = 0.0f;
 		float _VE = 0.0f;
 
-		float _full = ( float )_data.time / 1000.0f;
-		float _move = ( float )_data.move / 1000.0f;
+		float _full = _data.time / 1000.0f;
+		float _move = _data.move / 1000.0f;
 
 		if( _full < 0.0f ) _full = -_full;
 

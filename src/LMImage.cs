@@ -430,18 +430,18 @@ public class LMImage : MonoBehaviour
 			_render.material.SetFloat("_AlphaMask", 1f);
 		}
 		_render.color = new Color(red, green, blue, alpha);
-		float scaleX = data.width / _src_width * _lm_scale * (float)_src_invert_w;
-		float scaleY = data.height / _src_height * _lm_scale * (float)_src_invert_h;
+		float scaleX = data.width / _src_width * _lm_scale * _src_invert_w;
+		float scaleY = data.height / _src_height * _lm_scale * _src_invert_h;
 		float rotate = 0f;
 		if (data.fadeEffect != null)
 		{
 			if (data.fadeEffect.widthPercent != 100)
 			{
-				scaleX = (float)data.fadeEffect.widthPercent * scaleX / 100f;
+				scaleX = data.fadeEffect.widthPercent * scaleX / 100f;
 			}
 			if (data.fadeEffect.hegithPercent != 100)
 			{
-				scaleY = (float)data.fadeEffect.hegithPercent * scaleY / 100f;
+				scaleY = data.fadeEffect.hegithPercent * scaleY / 100f;
 			}
 			if (data.fadeEffect.rotate != 0)
 			{
@@ -450,9 +450,9 @@ public class LMImage : MonoBehaviour
 		}
 		// Converts from the top-left origin of the 1280x720 frame to a centered Unity position at
 		// 100 pixels per unit. For example, x 0 with width 1280 gives 0.
-		float x = ((float)data.x + (float)(data.width / 2) - 640f) * _lm_scale / 100f;
+		float x = ((float)data.x + data.width / 2 - 640f) * _lm_scale / 100f;
 		// Y is negated because the script's y grows downward.
-		float y = (0f - ((float)data.y + (float)(data.height / 2) - 360f)) * _lm_scale / 100f;
+		float y = (0f - ((float)data.y + data.height / 2 - 360f)) * _lm_scale / 100f;
 		float posZ = _render.transform.localPosition.z;
 		if (data.fadeEffect != null)
 		{
@@ -460,11 +460,11 @@ public class LMImage : MonoBehaviour
 			{
 				// The starting position here adds fadeEffect.x, while runFadein subtracts it. Both
 				// are written as they stand.
-				x = ((float)data.x + (float)(data.width / 2) - 640f + data.fadeEffect.x) * _lm_scale / 100f;
+				x = ((float)data.x + data.width / 2 - 640f + data.fadeEffect.x) * _lm_scale / 100f;
 			}
 			if (data.fadeEffect.y != 0)
 			{
-				y = (0f - ((float)data.y + (float)(data.height / 2) - 360f - data.fadeEffect.y)) * _lm_scale / 100f;
+				y = (0f - ((float)data.y + data.height / 2 - 360f - data.fadeEffect.y)) * _lm_scale / 100f;
 			}
 		}
 		_render.transform.localScale = new Vector3(scaleX, scaleY, 1f);
@@ -537,10 +537,10 @@ public class LMImage : MonoBehaviour
 		blue /= 255f;
 		_render.color = new Color(red, green, blue, alpha);
 		_render.material.SetFloat("_AlphaMask", 0f);
-		float scaleX = (float)_data.width / _src_width * _lm_scale * (float)_src_invert_w;
-		float scaleY = (float)_data.height / _src_height * _lm_scale * (float)_src_invert_h;
-		float x = ((float)data.x + (float)(data.width / 2) - 640f) * _lm_scale / 100f;
-		float y = (0f - ((float)data.y + (float)(data.height / 2) - 360f)) * _lm_scale / 100f;
+		float scaleX = _data.width / _src_width * _lm_scale * _src_invert_w;
+		float scaleY = _data.height / _src_height * _lm_scale * _src_invert_h;
+		float x = ((float)data.x + data.width / 2 - 640f) * _lm_scale / 100f;
+		float y = (0f - ((float)data.y + data.height / 2 - 360f)) * _lm_scale / 100f;
 		float z = _render.transform.localPosition.z;
 		_render.transform.localScale = new Vector3(scaleX, scaleY, 1f);
 		_render.transform.localPosition = new Vector3(x, y, z);
@@ -634,14 +634,14 @@ public class LMImage : MonoBehaviour
 		float _HE = 0f;
 		float _VE = 0f;
 		// data.time is in milliseconds. For example, 500 gives 0.5 seconds.
-		float _full = (float)_data.time / 1000f;
-		float _move = (float)_data.move / 1000f;
+		float _full = _data.time / 1000f;
+		float _move = _data.move / 1000f;
 		if (_full < 0f)
 		{
 			_full = 0f - _full;
 		}
-		float _e_scale_x = (float)_data.width / _src_width * _lm_scale * (float)_src_invert_w;
-		float _e_scale_y = (float)_data.height / _src_height * _lm_scale * (float)_src_invert_h;
+		float _e_scale_x = _data.width / _src_width * _lm_scale * _src_invert_w;
+		float _e_scale_y = _data.height / _src_height * _lm_scale * _src_invert_h;
 		float _s_scale_x = _e_scale_x;
 		float _s_scale_y = _e_scale_y;
 		float _rotate = 0f;
@@ -649,31 +649,31 @@ public class LMImage : MonoBehaviour
 		{
 			if (_data.fadeEffect.widthPercent != 100)
 			{
-				_s_scale_x = (float)_data.fadeEffect.widthPercent * _s_scale_x / 100f;
+				_s_scale_x = _data.fadeEffect.widthPercent * _s_scale_x / 100f;
 			}
 			if (_data.fadeEffect.hegithPercent != 100)
 			{
-				_s_scale_y = (float)_data.fadeEffect.hegithPercent * _s_scale_y / 100f;
+				_s_scale_y = _data.fadeEffect.hegithPercent * _s_scale_y / 100f;
 			}
 			if (_data.fadeEffect.rotate != 0)
 			{
 				_rotate = 0f - _data.fadeEffect.rotate;
 			}
 		}
-		float _e_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f) * _lm_scale / 100f;
-		float _e_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f)) * _lm_scale / 100f;
-		float _s_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f) * _lm_scale / 100f;
-		float _s_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f)) * _lm_scale / 100f;
+		float _e_pos_x = ((float)_data.x + _data.width / 2 - 640f) * _lm_scale / 100f;
+		float _e_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f)) * _lm_scale / 100f;
+		float _s_pos_x = ((float)_data.x + _data.width / 2 - 640f) * _lm_scale / 100f;
+		float _s_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f)) * _lm_scale / 100f;
 		float _pos_z = _render.transform.localPosition.z;
 		if (_data.fadeEffect != null)
 		{
 			if (_data.fadeEffect.x != 0)
 			{
-				_s_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f - _data.fadeEffect.x) * _lm_scale / 100f;
+				_s_pos_x = ((float)_data.x + _data.width / 2 - 640f - _data.fadeEffect.x) * _lm_scale / 100f;
 			}
 			if (_data.fadeEffect.y != 0)
 			{
-				_s_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f - _data.fadeEffect.y)) * _lm_scale / 100f;
+				_s_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f - _data.fadeEffect.y)) * _lm_scale / 100f;
 			}
 		}
 		// A zero duration skips the loop and goes straight to the final state.
@@ -776,14 +776,14 @@ public class LMImage : MonoBehaviour
 		float per = 0f;
 		float _HE = 0f;
 		float _VE = 0f;
-		float _full = (float)_data.time / 1000f;
-		float _move = (float)_data.move / 1000f;
+		float _full = _data.time / 1000f;
+		float _move = _data.move / 1000f;
 		if (_full < 0f)
 		{
 			_full = 0f - _full;
 		}
-		float _s_scale_x = (float)_data.width / _src_width * _lm_scale * (float)_src_invert_w;
-		float _s_scale_y = (float)_data.height / _src_height * _lm_scale * (float)_src_invert_h;
+		float _s_scale_x = _data.width / _src_width * _lm_scale * _src_invert_w;
+		float _s_scale_y = _data.height / _src_height * _lm_scale * _src_invert_h;
 		float _e_scale_x = _s_scale_x;
 		float _e_scale_y = _s_scale_y;
 		float _rotate = 0f;
@@ -791,31 +791,31 @@ public class LMImage : MonoBehaviour
 		{
 			if (_data.fadeEffect.widthPercent != 100)
 			{
-				_e_scale_x = (float)_data.fadeEffect.widthPercent * _e_scale_x / 100f;
+				_e_scale_x = _data.fadeEffect.widthPercent * _e_scale_x / 100f;
 			}
 			if (_data.fadeEffect.hegithPercent != 100)
 			{
-				_e_scale_y = (float)_data.fadeEffect.hegithPercent * _e_scale_y / 100f;
+				_e_scale_y = _data.fadeEffect.hegithPercent * _e_scale_y / 100f;
 			}
 			if (_data.fadeEffect.rotate != 0)
 			{
 				_rotate = 0f - _data.fadeEffect.rotate;
 			}
 		}
-		float _e_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f) * _lm_scale / 100f;
-		float _e_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f)) * _lm_scale / 100f;
-		float _s_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f) * _lm_scale / 100f;
-		float _s_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f)) * _lm_scale / 100f;
+		float _e_pos_x = ((float)_data.x + _data.width / 2 - 640f) * _lm_scale / 100f;
+		float _e_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f)) * _lm_scale / 100f;
+		float _s_pos_x = ((float)_data.x + _data.width / 2 - 640f) * _lm_scale / 100f;
+		float _s_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f)) * _lm_scale / 100f;
 		float _pos_z = _render.transform.localPosition.z;
 		if (_data.fadeEffect != null)
 		{
 			if (_data.fadeEffect.x != 0)
 			{
-				_e_pos_x = ((float)_data.x + (float)(_data.width / 2) - 640f - _data.fadeEffect.x) * _lm_scale / 100f;
+				_e_pos_x = ((float)_data.x + _data.width / 2 - 640f - _data.fadeEffect.x) * _lm_scale / 100f;
 			}
 			if (_data.fadeEffect.y != 0)
 			{
-				_e_pos_y = (0f - ((float)_data.y + (float)(_data.height / 2) - 360f - _data.fadeEffect.y)) * _lm_scale / 100f;
+				_e_pos_y = (0f - ((float)_data.y + _data.height / 2 - 360f - _data.fadeEffect.y)) * _lm_scale / 100f;
 			}
 		}
 		while (Time.time - _time < _full)
