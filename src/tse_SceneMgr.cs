@@ -2670,7 +2670,7 @@ public class tse_SceneMgr : MonoBehaviour
         {
             // source.width * 9 / 16 is integer division before the float cast, so the cropped
             // height is rounded down to a whole pixel.
-            yoff = ((float)source.height - (float)(source.width * 9 / 16)) / 2.0f / source.height;
+            yoff = ((float)source.height - source.width * 9 / 16) / 2.0f / source.height;
             yf = 1.0f - yoff * 2;
         }
 
@@ -2679,7 +2679,7 @@ public class tse_SceneMgr : MonoBehaviour
         // factor 1.
         if (source.width * 9 > source.height * 16)
         {
-            xoff = ((float)source.width - (float)(source.height * 16 / 9)) / 2.0f / source.width;            
+            xoff = ((float)source.width - source.height * 16 / 9) / 2.0f / source.width;            
             xf = 1.0f - xoff * 2;
         }
 
