@@ -194,54 +194,54 @@ public class TSMGMDataParser : ITSMDataParser
         for (int i = 0; i < NodeList.Count; i++)
         {
             XmlElement el = (XmlElement)NodeList[i];
-            string str = el.GetAttribute("name");
-            string str2 = el.GetAttribute("data");
+            string strName = el.GetAttribute("name");
+            string strData = el.GetAttribute("data");
 
-            int num = 0;
-            int.TryParse(str2, out num);
+            int iData = 0;
+            int.TryParse(strData, out iData);
 
-            if (str == "영업일") { gm.day = num; }
-            if (str == "종료일") { gm.end = num; }
-            if (str == "종료일DLC1") { gm.enddlc1 = num; }
-            if (str == "종료일DLC2") { gm.enddlc2 = num; }
-            if (str == "종료일DLC3") { gm.enddlc3 = num; }
-            if (str == "소지금") { gm.money = num; }
-            if (str == "편의점자금") { gm.store = num; }
-            if (str == "수익율") { gm.profit = num; }
-            if (str == "손님수") { gm.costomer = num; }
-            if (str == "손님유입") { gm.costomer_In = num; }
-            if (str == "손님지갑") { gm.wallet = num; }
-            if (str == "시급계산1") { gm.Salary1 = num; }
-            if (str == "시급계산2") { gm.Salary2 = num; }
-            if (str == "시급최소") { gm.Salary_min = num; }
-            if (str == "시급최대") { gm.Salary_max = num; }
-            if (str == "4대보험") { gm.tax_i = num; }
-            if (str == "집세") { gm.house = num; }
-            if (str == "통신비") { gm.phone = num; }
-            if (str == "광열비") { gm.electric = num; }
-            if (str == "교통비") { gm.trans = num; }
-            if (str == "생활비") { gm.etc = num; }
-            if (str == "편수희호감도") { gm.love1 = num; }
-            if (str == "아델라호감도") { gm.love2 = num; }
-            if (str == "방예나호감도") { gm.love3 = num; }
-            if (str == "솔로엔딩보너스") { gm.end_s_bonus = num; }
-            if (str == "편수희엔딩보너스") { gm.end_p_bonus = num; }
-            if (str == "아델라엔딩보너스") { gm.end_a_bonus = num; }
-            if (str == "방예나엔딩보너스") { gm.end_b_bonus = num; }
-            if (str == "팬클럽등급") { gm.fan_grade = num; }
-            if (str == "팬클럽멤버") { gm.fan_member = num; }
-            if (str == "팬클럽증가율") { gm.fan_inc = num; }
-            if (str == "팬클럽보너스") { gm.fan_bonus = num; }
-            if (str == "DLC1엔딩보너스") { gm.end_dlc1_bonus = num; }
-            if (str == "포인트등급") { gm.sq_grade = num; }
-            if (str == "포인트") { gm.sq_point = num; }
-            if (str == "포인트보너스") { gm.sq_bonus = num; }
-            if (str == "DLC2엔딩보너스") { gm.end_dlc2_bonus = num; }
-            if (str == "DLC3엔딩보너스") { gm.end_dlc3_bonus = num; }
+            if (strName == "영업일") { gm.day = iData; }
+            if (strName == "종료일") { gm.end = iData; }
+            if (strName == "종료일DLC1") { gm.enddlc1 = iData; }
+            if (strName == "종료일DLC2") { gm.enddlc2 = iData; }
+            if (strName == "종료일DLC3") { gm.enddlc3 = iData; }
+            if (strName == "소지금") { gm.money = iData; }
+            if (strName == "편의점자금") { gm.store = iData; }
+            if (strName == "수익율") { gm.profit = iData; }
+            if (strName == "손님수") { gm.costomer = iData; }
+            if (strName == "손님유입") { gm.costomer_In = iData; }
+            if (strName == "손님지갑") { gm.wallet = iData; }
+            if (strName == "시급계산1") { gm.Salary1 = iData; }
+            if (strName == "시급계산2") { gm.Salary2 = iData; }
+            if (strName == "시급최소") { gm.Salary_min = iData; }
+            if (strName == "시급최대") { gm.Salary_max = iData; }
+            if (strName == "4대보험") { gm.tax_i = iData; }
+            if (strName == "집세") { gm.house = iData; }
+            if (strName == "통신비") { gm.phone = iData; }
+            if (strName == "광열비") { gm.electric = iData; }
+            if (strName == "교통비") { gm.trans = iData; }
+            if (strName == "생활비") { gm.etc = iData; }
+            if (strName == "편수희호감도") { gm.love1 = iData; }
+            if (strName == "아델라호감도") { gm.love2 = iData; }
+            if (strName == "방예나호감도") { gm.love3 = iData; }
+            if (strName == "솔로엔딩보너스") { gm.end_s_bonus = iData; }
+            if (strName == "편수희엔딩보너스") { gm.end_p_bonus = iData; }
+            if (strName == "아델라엔딩보너스") { gm.end_a_bonus = iData; }
+            if (strName == "방예나엔딩보너스") { gm.end_b_bonus = iData; }
+            if (strName == "팬클럽등급") { gm.fan_grade = iData; }
+            if (strName == "팬클럽멤버") { gm.fan_member = iData; }
+            if (strName == "팬클럽증가율") { gm.fan_inc = iData; }
+            if (strName == "팬클럽보너스") { gm.fan_bonus = iData; }
+            if (strName == "DLC1엔딩보너스") { gm.end_dlc1_bonus = iData; }
+            if (strName == "포인트등급") { gm.sq_grade = iData; }
+            if (strName == "포인트") { gm.sq_point = iData; }
+            if (strName == "포인트보너스") { gm.sq_bonus = iData; }
+            if (strName == "DLC2엔딩보너스") { gm.end_dlc2_bonus = iData; }
+            if (strName == "DLC3엔딩보너스") { gm.end_dlc3_bonus = iData; }
 
-            if (str == "소득세")
+            if (strName == "소득세")
             {
-                string[] arr = str2.Split('|');
+                string[] arr = strData.Split('|');
                 for (int j = 0; j < arr.Length / 2; j++)
                 {
                     int.TryParse(arr[j * 2], out gm.tax_1[j]);
@@ -831,8 +831,8 @@ public class TSMGMDataParser : ITSMDataParser
     /// </summary>
     private int LoadCsvSet(int _lang, string[] _header, string[] _line, int _row)
     {
-        int row, num = 0, num2 = 0;
-        string str = "", str2 = "";
+        int row, iId = 0, iValue = 0;
+        string strName = "", strValue = "";
         tse_DataMgr.GMBase gm = new tse_DataMgr.GMBase();
 
         gm.tax_1 = new int[7];
@@ -852,57 +852,57 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(values[i], out num); }
-                    if (_header[i] == "name") { str = values[i]; }
-                    if (CheckGet(_header[i])) { str2 = values[i]; }
+                    if (_header[i] == "id") { int.TryParse(values[i], out iId); }
+                    if (_header[i] == "name") { strName = values[i]; }
+                    if (CheckGet(_header[i])) { strValue = values[i]; }
                 }
             }
 
-            num2 = 0;
-            int.TryParse(str2, out num2);
+            iValue = 0;
+            int.TryParse(strValue, out iValue);
 
-            if (str == "영업일") { gm.day = num2; }
-            if (str == "종료일") { gm.end = num2; }
-            if (str == "종료일DLC1") { gm.enddlc1 = num2; }
-            if (str == "종료일DLC2") { gm.enddlc2 = num2; }
-            if (str == "종료일DLC3") { gm.enddlc3 = num2; }
-            if (str == "소지금") { gm.money = num2; }
-            if (str == "편의점자금") { gm.store = num2; }
-            if (str == "수익율") { gm.profit = num2; }
-            if (str == "손님수") { gm.costomer = num2; }
-            if (str == "손님유입") { gm.costomer_In = num2; }
-            if (str == "손님지갑") { gm.wallet = num2; }
-            if (str == "시급계산1") { gm.Salary1 = num2; }
-            if (str == "시급계산2") { gm.Salary2 = num2; }
-            if (str == "시급최소") { gm.Salary_min = num2; }
-            if (str == "시급최대") { gm.Salary_max = num2; }
-            if (str == "4대보험") { gm.tax_i = num2; }
-            if (str == "집세") { gm.house = num2; }
-            if (str == "통신비") { gm.phone = num2; }
-            if (str == "광열비") { gm.electric = num2; }
-            if (str == "교통비") { gm.trans = num2; }
-            if (str == "생활비") { gm.etc = num2; }
-            if (str == "편수희호감도") { gm.love1 = num2; }
-            if (str == "아델라호감도") { gm.love2 = num2; }
-            if (str == "방예나호감도") { gm.love3 = num2; }
-            if (str == "솔로엔딩보너스") { gm.end_s_bonus = num2; }
-            if (str == "편수희엔딩보너스") { gm.end_p_bonus = num2; }
-            if (str == "아델라엔딩보너스") { gm.end_a_bonus = num2; }
-            if (str == "방예나엔딩보너스") { gm.end_b_bonus = num2; }
-            if (str == "팬클럽등급") { gm.fan_grade = num2; }
-            if (str == "팬클럽멤버") { gm.fan_member = num2; }
-            if (str == "팬클럽증가율") { gm.fan_inc = num2; }
-            if (str == "팬클럽보너스") { gm.fan_bonus = num2; }
-            if (str == "DLC1엔딩보너스") { gm.end_dlc1_bonus = num2; }
-            if (str == "포인트등급") { gm.sq_grade = num2; }
-            if (str == "포인트") { gm.sq_point = num2; }
-            if (str == "포인트보너스") { gm.sq_bonus = num2; }
-            if (str == "DLC2엔딩보너스") { gm.end_dlc2_bonus = num2; }
-            if (str == "DLC3엔딩보너스") { gm.end_dlc3_bonus = num2; }
+            if (strName == "영업일") { gm.day = iValue; }
+            if (strName == "종료일") { gm.end = iValue; }
+            if (strName == "종료일DLC1") { gm.enddlc1 = iValue; }
+            if (strName == "종료일DLC2") { gm.enddlc2 = iValue; }
+            if (strName == "종료일DLC3") { gm.enddlc3 = iValue; }
+            if (strName == "소지금") { gm.money = iValue; }
+            if (strName == "편의점자금") { gm.store = iValue; }
+            if (strName == "수익율") { gm.profit = iValue; }
+            if (strName == "손님수") { gm.costomer = iValue; }
+            if (strName == "손님유입") { gm.costomer_In = iValue; }
+            if (strName == "손님지갑") { gm.wallet = iValue; }
+            if (strName == "시급계산1") { gm.Salary1 = iValue; }
+            if (strName == "시급계산2") { gm.Salary2 = iValue; }
+            if (strName == "시급최소") { gm.Salary_min = iValue; }
+            if (strName == "시급최대") { gm.Salary_max = iValue; }
+            if (strName == "4대보험") { gm.tax_i = iValue; }
+            if (strName == "집세") { gm.house = iValue; }
+            if (strName == "통신비") { gm.phone = iValue; }
+            if (strName == "광열비") { gm.electric = iValue; }
+            if (strName == "교통비") { gm.trans = iValue; }
+            if (strName == "생활비") { gm.etc = iValue; }
+            if (strName == "편수희호감도") { gm.love1 = iValue; }
+            if (strName == "아델라호감도") { gm.love2 = iValue; }
+            if (strName == "방예나호감도") { gm.love3 = iValue; }
+            if (strName == "솔로엔딩보너스") { gm.end_s_bonus = iValue; }
+            if (strName == "편수희엔딩보너스") { gm.end_p_bonus = iValue; }
+            if (strName == "아델라엔딩보너스") { gm.end_a_bonus = iValue; }
+            if (strName == "방예나엔딩보너스") { gm.end_b_bonus = iValue; }
+            if (strName == "팬클럽등급") { gm.fan_grade = iValue; }
+            if (strName == "팬클럽멤버") { gm.fan_member = iValue; }
+            if (strName == "팬클럽증가율") { gm.fan_inc = iValue; }
+            if (strName == "팬클럽보너스") { gm.fan_bonus = iValue; }
+            if (strName == "DLC1엔딩보너스") { gm.end_dlc1_bonus = iValue; }
+            if (strName == "포인트등급") { gm.sq_grade = iValue; }
+            if (strName == "포인트") { gm.sq_point = iValue; }
+            if (strName == "포인트보너스") { gm.sq_bonus = iValue; }
+            if (strName == "DLC2엔딩보너스") { gm.end_dlc2_bonus = iValue; }
+            if (strName == "DLC3엔딩보너스") { gm.end_dlc3_bonus = iValue; }
 
-            if (str == "소득세")
+            if (strName == "소득세")
             {
-                string[] arr = str2.Split('|');
+                string[] arr = strValue.Split('|');
                 for (int j = 0; j < arr.Length / 2; j++)
                 {
                     int.TryParse(arr[j * 2], out gm.tax_1[j]);
@@ -923,8 +923,8 @@ public class TSMGMDataParser : ITSMDataParser
     /// </summary>
     private int LoadCsvLove(int _lang, string[] _header, string[] _line, int _row)
     {
-        int row, num = 0;
-        string str = "", str2 = "";
+        int row, iId = 0;
+        string strValue = "", strName = "";
         tse_DataMgr.GMLove gm = null;
 
         for (row = _row; row < _line.Length; row++)
@@ -939,25 +939,25 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(values[i], out num); }
-                    if (_header[i] == "name") { str2 = values[i]; }
-                    if (CheckGet(_header[i])) { str = values[i]; }
+                    if (_header[i] == "id") { int.TryParse(values[i], out iId); }
+                    if (_header[i] == "name") { strName = values[i]; }
+                    if (CheckGet(_header[i])) { strValue = values[i]; }
                 }
             }
 
             // A missing or non-numeric id parses to 0, so such rows all update record 0.
-            if (gm == null || gm.id != num) { gm = _db.GetGMLove(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMLove(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMLove();
-                gm.id = num;
+                gm.id = iId;
                 _db.SetGMLove(gm.id, gm);
             }
 
-            if (str2 == "name") { gm.name = str; }
-            if (str2 == "char") { int.TryParse(str, out gm.charater); }
-            if (str2 == "level") { int.TryParse(str, out gm.level); }
-            if (str2 == "max") { int.TryParse(str, out gm.max); }
-            if (str2 == "text") { gm.text = str; }
+            if (strName == "name") { gm.name = strValue; }
+            if (strName == "char") { int.TryParse(strValue, out gm.charater); }
+            if (strName == "level") { int.TryParse(strValue, out gm.level); }
+            if (strName == "max") { int.TryParse(strValue, out gm.max); }
+            if (strName == "text") { gm.text = strValue; }
         }
 
         return row;
@@ -966,7 +966,7 @@ public class TSMGMDataParser : ITSMDataParser
     private int LoadCsvName(int _lang, string[] _header, string[] _line, int _row)
     {
         int row;
-        string str1 = "", str2 = "";
+        string strValue = "", strName = "";
 
         _db.ClearNameColor();
 
@@ -982,15 +982,15 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "name") { str2 = words[i]; }
-                    if (CheckGet(_header[i])) { str1 = words[i]; }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
             // Rows with an empty language cell are skipped, so no blank colour keys are added.
-            if (str1 == "") { continue; }
+            if (strValue == "") { continue; }
 
-            _db.AddNameColor(str1, str2);
+            _db.AddNameColor(strValue, strName);
         }
 
         return row;
@@ -999,7 +999,7 @@ public class TSMGMDataParser : ITSMDataParser
     private int LoadCsvReserved(int _lang, string[] _header, string[] _line, int _row)
     {
         int row;
-        string str1 = "";
+        string strValue = "";
 
         _db.GetReservedString().Clear();
 
@@ -1015,13 +1015,13 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (CheckGet(_header[i])) { str1 = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
             // Unlike colours, an empty or missing cell is still added, with the last non-empty
             // value carried over from the row before.
-            _db.GetReservedString().Add(str1);
+            _db.GetReservedString().Add(strValue);
         }
 
         return row;
@@ -1034,8 +1034,8 @@ public class TSMGMDataParser : ITSMDataParser
     /// </summary>
     private int LoadCsvEvent(int _lang, string[] _header, string[] _line, int _row, int _mode)
     {
-        int row, num = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMEvent gm = null;
 
@@ -1051,47 +1051,47 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMEvent(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMEvent(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMEvent();
-                gm.id = num;
+                gm.id = iId;
                 _db.SetGMEvent(gm.id, gm);
             }
 
             if (_mode == 0)
             {
-                if (str1 == "name") { gm.name = str2; }
-                if (str1 == "clear") { int.TryParse(str2, out gm.clear); }
-                if (str1 == "money") { int.TryParse(str2, out gm.money); }
-                if (str1 == "dlc") { int.TryParse(str2, out gm.dlc); }
-                if (str1 == "char1") { int.TryParse(str2, out gm.charater1); }
-                if (str1 == "char2") { int.TryParse(str2, out gm.charater2); }
-                if (str1 == "char3") { int.TryParse(str2, out gm.charater3); }
-                if (str1 == "oneplay") { int.TryParse(str2, out gm.play); }
+                if (strName == "name") { gm.name = strValue; }
+                if (strName == "clear") { int.TryParse(strValue, out gm.clear); }
+                if (strName == "money") { int.TryParse(strValue, out gm.money); }
+                if (strName == "dlc") { int.TryParse(strValue, out gm.dlc); }
+                if (strName == "char1") { int.TryParse(strValue, out gm.charater1); }
+                if (strName == "char2") { int.TryParse(strValue, out gm.charater2); }
+                if (strName == "char3") { int.TryParse(strValue, out gm.charater3); }
+                if (strName == "oneplay") { int.TryParse(strValue, out gm.play); }
                 // Runs for each row of the event, not once per event, so now is reset to 0 every
                 // time.
                 gm.now = 0;
 
-                if (str1 == "사전조건") { gm.disable_condition = str2; }
-                if (str1 == "사전설명") { gm.disable_desc = str2; }
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "출현조건") { gm.condition = str2; }
-                if (str1 == "실행함수") { gm.func = str2; }
+                if (strName == "사전조건") { gm.disable_condition = strValue; }
+                if (strName == "사전설명") { gm.disable_desc = strValue; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "출현조건") { gm.condition = strValue; }
+                if (strName == "실행함수") { gm.func = strValue; }
                 // Leading backticks are removed from the scene name: a field that was only the
                 // comma marker is left as ``` by GetCsvLine and is stripped here.
-                if (str1 == "이동장면") { gm.scene = str2.TrimStart('`'); }
-                if (str1 == "이동페이지") { int.TryParse(str2, out gm.page); }
+                if (strName == "이동장면") { gm.scene = strValue.TrimStart('`'); }
+                if (strName == "이동페이지") { int.TryParse(strValue, out gm.page); }
             } else
             {
-                if (str1 == "이름") { gm.name = str2; }
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "사전설명") { gm.disable_desc = str2; }
+                if (strName == "이름") { gm.name = strValue; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "사전설명") { gm.disable_desc = strValue; }
             }
         }
 
@@ -1100,8 +1100,8 @@ public class TSMGMDataParser : ITSMDataParser
     
     private int LoadCsvStore(int _lang, string[] _header, string[] _line, int _row, int _mode)
     {
-        int row, num = 0, num2 = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0, iSid = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMStore gm = null;
 
@@ -1117,43 +1117,43 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "sid") { int.TryParse(words[i], out num2); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out iSid); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
             // sid is only applied when the store record is first created; later rows with a
             // different sid do not change it.
-            if (gm == null || gm.id != num) { gm = _db.GetGMStore(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMStore(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMStore();
-                gm.id = num;
-                gm.sid = num2;
+                gm.id = iId;
+                gm.sid = iSid;
                 _db.SetGMStore(gm.id, gm);
             }
 
             if (_mode == 0)
             {
-                if (str1 == "locate") { int.TryParse(str2, out gm.locate); }
-                if (str1 == "name") { gm.name = str2; }
-                if (str1 == "money") { int.TryParse(str2, out gm.money); }
-                if (str1 == "dlc") { int.TryParse(str2, out gm.dlc); }
-                if (str1 == "sale") { int.TryParse(str2, out gm.sale); }
-                if (str1 == "view") { int.TryParse(str2, out gm.view); }
+                if (strName == "locate") { int.TryParse(strValue, out gm.locate); }
+                if (strName == "name") { gm.name = strValue; }
+                if (strName == "money") { int.TryParse(strValue, out gm.money); }
+                if (strName == "dlc") { int.TryParse(strValue, out gm.dlc); }
+                if (strName == "sale") { int.TryParse(strValue, out gm.sale); }
+                if (strName == "view") { int.TryParse(strValue, out gm.view); }
                 gm.use = 0;
                 gm.use_count = 0;
 
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "사전설명") { gm.disable = str2; }
-                if (str1 == "출현조건") { gm.condition = str2; }
-                if (str1 == "실행함수") { gm.func = str2; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "사전설명") { gm.disable = strValue; }
+                if (strName == "출현조건") { gm.condition = strValue; }
+                if (strName == "실행함수") { gm.func = strValue; }
             } else
             {
-                if (str1 == "이름") { gm.name = str2; }
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "사전설명") { gm.disable = str2; }
+                if (strName == "이름") { gm.name = strValue; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "사전설명") { gm.disable = strValue; }
             }
         }
 
@@ -1162,8 +1162,8 @@ public class TSMGMDataParser : ITSMDataParser
 
     private int LoadCsvPromotion(int _lang, string[] _header, string[] _line, int _row, int _mode)
     {
-        int row, num = 0, num2 = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0, iSid = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMPromotion gm = null;
 
@@ -1179,41 +1179,41 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "sid") { int.TryParse(words[i], out num2); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out iSid); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMPromotion(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMPromotion(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMPromotion();
-                gm.id = num;
+                gm.id = iId;
                 // The store comes from the sid column, as the XML's store attribute, and is only
                 // applied when the record is first created.
-                gm.store = num2;
+                gm.store = iSid;
                 _db.SetGMPromotion(gm.id, gm);
             }
 
             if (_mode == 0)
             {
-                if (str1 == "name") { gm.name = str2; }
-                if (str1 == "money") { int.TryParse(str2, out gm.money); }
-                if (str1 == "dlc") { int.TryParse(str2, out gm.dlc); }
-                if (str1 == "customer") { int.TryParse(str2, out gm.customer); }
-                if (str1 == "view") { int.TryParse(str2, out gm.view); }
+                if (strName == "name") { gm.name = strValue; }
+                if (strName == "money") { int.TryParse(strValue, out gm.money); }
+                if (strName == "dlc") { int.TryParse(strValue, out gm.dlc); }
+                if (strName == "customer") { int.TryParse(strValue, out gm.customer); }
+                if (strName == "view") { int.TryParse(strValue, out gm.view); }
                 gm.use = 0;
                 gm.use_count = 0;
 
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "연관퀘스트") { int.TryParse(str2, out gm.quest); }
-                if (str1 == "출현조건") { gm.condition = str2; }
-                if (str1 == "실행함수") { gm.func = str2; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "연관퀘스트") { int.TryParse(strValue, out gm.quest); }
+                if (strName == "출현조건") { gm.condition = strValue; }
+                if (strName == "실행함수") { gm.func = strValue; }
             } else
             {
-                if (str1 == "이름") { gm.name = str2; }
-                if (str1 == "설명") { gm.desc = str2; }
+                if (strName == "이름") { gm.name = strValue; }
+                if (strName == "설명") { gm.desc = strValue; }
             }
         }
 
@@ -1222,8 +1222,8 @@ public class TSMGMDataParser : ITSMDataParser
 
     private int LoadCsvPresent(int _lang, string[] _header, string[] _line, int _row, int _mode)
     {
-        int row, num = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMPresent gm = null;
 
@@ -1239,41 +1239,41 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMPresent(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMPresent(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMPresent();
-                gm.id = num;
+                gm.id = iId;
                 _db.SetGMPresent(gm.id, gm);
             }
 
             if (_mode == 0)
             {
-                if (str1 == "name") { gm.name = str2; }
-                if (str1 == "char") { int.TryParse(str2, out gm.charater); }
-                if (str1 == "money") { int.TryParse(str2, out gm.money); }
-                if (str1 == "dlc") { int.TryParse(str2, out gm.dlc); }
-                if (str1 == "love") { int.TryParse(str2, out gm.love); }
+                if (strName == "name") { gm.name = strValue; }
+                if (strName == "char") { int.TryParse(strValue, out gm.charater); }
+                if (strName == "money") { int.TryParse(strValue, out gm.money); }
+                if (strName == "dlc") { int.TryParse(strValue, out gm.dlc); }
+                if (strName == "love") { int.TryParse(strValue, out gm.love); }
 
                 gm.use = 0;
                 gm.use_count = 0;
 
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "사전설명") { gm.disable = str2; }
-                if (str1 == "출현조건") { gm.condition = str2; }
-                if (str1 == "실행함수") { gm.func = str2; }
-                if (str1 == "이동장면") { gm.scene = str2.TrimStart('`'); }
-                if (str1 == "이동페이지") { int.TryParse(str2, out gm.page); }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "사전설명") { gm.disable = strValue; }
+                if (strName == "출현조건") { gm.condition = strValue; }
+                if (strName == "실행함수") { gm.func = strValue; }
+                if (strName == "이동장면") { gm.scene = strValue.TrimStart('`'); }
+                if (strName == "이동페이지") { int.TryParse(strValue, out gm.page); }
             } else
             {
-                if (str1 == "이름") { gm.name = str2; }
-                if (str1 == "설명") { gm.desc = str2; }
-                if (str1 == "사전설명") { gm.disable = str2; }
+                if (strName == "이름") { gm.name = strValue; }
+                if (strName == "설명") { gm.desc = strValue; }
+                if (strName == "사전설명") { gm.disable = strValue; }
             }
         }
 
@@ -1287,8 +1287,8 @@ public class TSMGMDataParser : ITSMDataParser
     /// </summary>
     private int SetCsvMsg(int _lang, string[] _header, string[] _line, int _row)
     {
-        int row, num = 0;
-        string str1 = "", str2 = "", str3 = "";
+        int row, iId = 0;
+        string strSid = "", strName = "", strValue = "";
 
         tse_DataMgr.GMMsg gm = null;
 
@@ -1304,54 +1304,54 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "sid") { str1 = words[i]; }
-                    if (_header[i] == "name") { str2 = words[i]; }
-                    if (CheckGet(_header[i])) { str3 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "sid") { strSid = words[i]; }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMMsg(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMMsg(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMMsg();
-                gm.id = num;
+                gm.id = iId;
                 gm.data = new List<tse_DataMgr.GMMsgNode>();
                 _db.SetGMMsg(gm.id, gm);
             }
 
-            if (str2 == "char" && str1 == "") { int.TryParse(str3, out gm.charater); }
-            if (str2 == "dlc" && str1 == "") { int.TryParse(str3, out gm.dlc); }
-            if (str2 == "clear" && str1 == "") { int.TryParse(str3, out gm.clear); }
-            if (str2 == "line" && str1 == "") { int.TryParse(str3, out gm.line); }
-            if (str2 == "select" && str1 == "") { int.TryParse(str3, out gm.select); }
+            if (strName == "char" && strSid == "") { int.TryParse(strValue, out gm.charater); }
+            if (strName == "dlc" && strSid == "") { int.TryParse(strValue, out gm.dlc); }
+            if (strName == "clear" && strSid == "") { int.TryParse(strValue, out gm.clear); }
+            if (strName == "line" && strSid == "") { int.TryParse(strValue, out gm.line); }
+            if (strName == "select" && strSid == "") { int.TryParse(strValue, out gm.select); }
 
             // Only a type row sets the type: 1 for "alert", 0 for anything else.
-            if (str2 == "type" && str1 == "") { gm.type = 0; }
-            if (str2 == "type" && str1 == "" && str3 == "alert") { gm.type = 1; }
+            if (strName == "type" && strSid == "") { gm.type = 0; }
+            if (strName == "type" && strSid == "" && strValue == "alert") { gm.type = 1; }
 
-            if (str2 == "설명" && str1 == "") { gm.desc = str3; }
-            if (str2 == "출현조건" && str1 == "") { gm.condition = str3; }
-            if (str2 == "실행함수" && str1 == "") { gm.func = str3; }
+            if (strName == "설명" && strSid == "") { gm.desc = strValue; }
+            if (strName == "출현조건" && strSid == "") { gm.condition = strValue; }
+            if (strName == "실행함수" && strSid == "") { gm.func = strValue; }
 
-            if (str1 == "text")
+            if (strSid == "text")
             {
                 tse_DataMgr.GMMsgNode node = new tse_DataMgr.GMMsgNode();
                 node.type = 0;
-                if (str2 != "") { node.text = "#t=" + str2 + ";" + str3; } else { node.text = str3; }
+                if (strName != "") { node.text = "#t=" + strName + ";" + strValue; } else { node.text = strValue; }
                 gm.data.Add(node);
             }
-            if (str1 == "img")
+            if (strSid == "img")
             {
                 tse_DataMgr.GMMsgNode node = new tse_DataMgr.GMMsgNode();
                 node.type = 1;
-                if (str2 != "") { node.text = "#t=" + str2 + ";" + str3; } else { node.text = str3; }
+                if (strName != "") { node.text = "#t=" + strName + ";" + strValue; } else { node.text = strValue; }
                 gm.data.Add(node);
             }
-            if (str1 == "present")
+            if (strSid == "present")
             {
                 tse_DataMgr.GMMsgNode node = new tse_DataMgr.GMMsgNode();
                 node.type = 2;
-                if (str2 != "") { node.text = "#t=" + str2 + ";" + str3; } else { node.text = str3; }
+                if (strName != "") { node.text = "#t=" + strName + ";" + strValue; } else { node.text = strValue; }
                 gm.data.Add(node);
             }
         }
@@ -1367,8 +1367,8 @@ public class TSMGMDataParser : ITSMDataParser
     private int LoadCsvMsg(int _lang, string[] _header, string[] _line, int _row)
     {
         int row;
-        int num = 0, num2 = 0, num3 = 0;
-        string str1 = "", str3 = "";
+        int iId = 0, iSid = 0, iItem = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMMsg gm = null;
 
@@ -1384,35 +1384,35 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "sid") { int.TryParse(words[i], out num2); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str3 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out iSid); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
             // The row that opens a message (name "id") sets the cursor and writes nothing. An id
             // with no stored message leaves gm null, and the next content row then ends the
             // section.
-            if (gm == null || str1 == "id") {
-                gm = _db.GetGMMsg(num);
-                num3 = 0;
+            if (gm == null || strName == "id") {
+                gm = _db.GetGMMsg(iId);
+                iItem = 0;
             } else
             {
-                if (gm != null) { if (gm.id != num) { gm = _db.GetGMMsg(num); num3 = 0; } }
+                if (gm != null) { if (gm.id != iId) { gm = _db.GetGMMsg(iId); iItem = 0; } }
                 if (gm == null) { break; }
 
                 // Skips img and present items; a message with no text item left stops at the end.
-                while (gm.data.Count != num3 && gm.data[num3].type > 0)
+                while (gm.data.Count != iItem && gm.data[iItem].type > 0)
                 {
-                    num3++;
+                    iItem++;
                 }
                 // When no text item is left, the row is dropped and nothing is written.
-                if (gm.data.Count != num3)
+                if (gm.data.Count != iItem)
                 {
 
-                    if (str1 != "" ) { gm.data[num3].text = "#t=" + str1 + ";" + str3; } else { gm.data[num3].text = str3; }
-                    num3++;
+                    if (strName != "" ) { gm.data[iItem].text = "#t=" + strName + ";" + strValue; } else { gm.data[iItem].text = strValue; }
+                    iItem++;
                 }
             }
         }
@@ -1422,8 +1422,8 @@ public class TSMGMDataParser : ITSMDataParser
 
     private int LoadCsvQuest(int _lang, string[] _header, string[] _line, int _row, int _mode)
     {
-        int row, num = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMQuest gm = null;
 
@@ -1439,41 +1439,41 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMQuest(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMQuest(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMQuest();
-                gm.id = num;
+                gm.id = iId;
                 _db.SetGMQuest(gm.id, gm);
             }
 
             if (_mode == 0)
             {
-                if (str1 == "vip") { int.TryParse(str2, out gm.vip); }
-                if (str1 == "dlc") { int.TryParse(str2, out gm.dlc); }
-                if (str1 == "accept") { int.TryParse(str2, out gm.accept); }
-                if (str1 == "clear") { int.TryParse(str2, out gm.clear); }
-                if (str1 == "name") { gm.name = str2; }
+                if (strName == "vip") { int.TryParse(strValue, out gm.vip); }
+                if (strName == "dlc") { int.TryParse(strValue, out gm.dlc); }
+                if (strName == "accept") { int.TryParse(strValue, out gm.accept); }
+                if (strName == "clear") { int.TryParse(strValue, out gm.clear); }
+                if (strName == "name") { gm.name = strValue; }
 
-                if (str1 == "미션설명") { gm.desc_m = str2; }
-                if (str1 == "보상설명") { gm.desc_r = str2; }
-                if (str1 == "출현조건") { gm.condition_start = str2; }
-                if (str1 == "완료조건") { gm.condition_end = str2; }
-                if (str1 == "보상") { gm.reward = str2; }
-                if (str1 == "출현대사") { gm.text_start = str2; }
-                if (str1 == "완료대사") { gm.text_end = str2; }
+                if (strName == "미션설명") { gm.desc_m = strValue; }
+                if (strName == "보상설명") { gm.desc_r = strValue; }
+                if (strName == "출현조건") { gm.condition_start = strValue; }
+                if (strName == "완료조건") { gm.condition_end = strValue; }
+                if (strName == "보상") { gm.reward = strValue; }
+                if (strName == "출현대사") { gm.text_start = strValue; }
+                if (strName == "완료대사") { gm.text_end = strValue; }
             } else
             {
-                if (str1 == "이름") { gm.name = str2; }
-                if (str1 == "미션설명") { gm.desc_m = str2; }
-                if (str1 == "보상설명") { gm.desc_r = str2; }
-                if (str1 == "출현대사") { gm.text_start = str2; }
-                if (str1 == "완료대사") { gm.text_end = str2; }
+                if (strName == "이름") { gm.name = strValue; }
+                if (strName == "미션설명") { gm.desc_m = strValue; }
+                if (strName == "보상설명") { gm.desc_r = strValue; }
+                if (strName == "출현대사") { gm.text_start = strValue; }
+                if (strName == "완료대사") { gm.text_end = strValue; }
             }
         }
 
@@ -1485,8 +1485,8 @@ public class TSMGMDataParser : ITSMDataParser
     /// </summary>
     private int LoadCsvVip(int _lang, string[] _header, string[] _line, int _row)
     {
-        int row, num = 0, num2 = 0;
-        string str1 = "", str2 = "";
+        int row, iId = 0, iSid = 0;
+        string strName = "", strValue = "";
 
         tse_DataMgr.GMVip gm = null;
 
@@ -1502,27 +1502,27 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num); }
-                    if (_header[i] == "sid") { int.TryParse(words[i], out num2); }
-                    if (_header[i] == "name") { str1 = words[i]; }
-                    if (CheckGet(_header[i])) { str2 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iId); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out iSid); }
+                    if (_header[i] == "name") { strName = words[i]; }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            if (gm == null || gm.id != num) { gm = _db.GetGMVip(num); }
+            if (gm == null || gm.id != iId) { gm = _db.GetGMVip(iId); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMVip();
-                gm.id = num;
+                gm.id = iId;
                 _db.SetGMVip(gm.id, gm);
             }
 
-            if (str1 == "name") { gm.name = str2; }
-            if (str1 == "file") { gm.file = str2; }
-            if (str1 == "text1") { gm.text1 = str2; }
-            if (str1 == "text2") { gm.text2 = str2; }
+            if (strName == "name") { gm.name = strValue; }
+            if (strName == "file") { gm.file = strValue; }
+            if (strName == "text1") { gm.text1 = strValue; }
+            if (strName == "text2") { gm.text2 = strValue; }
 
-            if (num2 == 1) { gm.text1 = str2; }
-            if (num2 == 2) { gm.text2 = str2; }
+            if (iSid == 1) { gm.text1 = strValue; }
+            if (iSid == 2) { gm.text2 = strValue; }
         }
 
         return row;
@@ -1537,8 +1537,8 @@ public class TSMGMDataParser : ITSMDataParser
     private int LoadCsvComment(int _lang, string[] _header, string[] _line, int _row)
     {
         int row;
-        int num = 0, num2 = 0, num3 = 0;
-        string str1 = "";
+        int iRecord = 0, iStore = 0, iPromotion = 0;
+        string strValue = "";
 
         tse_DataMgr.GMComment gm = null;
         _db.commentCount = 0;
@@ -1555,32 +1555,32 @@ public class TSMGMDataParser : ITSMDataParser
             {
                 if (!CheckLanguage(_header[i], _lang))
                 {
-                    if (_header[i] == "id") { int.TryParse(words[i], out num2); }
-                    if (_header[i] == "sid") { int.TryParse(words[i], out num3); }
-                    if (CheckGet(_header[i])) { str1 = words[i]; }
+                    if (_header[i] == "id") { int.TryParse(words[i], out iStore); }
+                    if (_header[i] == "sid") { int.TryParse(words[i], out iPromotion); }
+                    if (CheckGet(_header[i])) { strValue = words[i]; }
                 }
             }
 
-            // Because num goes up on every row, this lookup runs once per row. Records are matched
+            // Because iRecord goes up on every row, this lookup runs once per row. Records are matched
             // by position, so in the language pass the rows must be in the same order as in the
             // base file.
-            if (gm == null || gm.id != num) { gm = _db.GetGMComment(num); }
+            if (gm == null || gm.id != iRecord) { gm = _db.GetGMComment(iRecord); }
             if (gm == null) {
                 gm = new tse_DataMgr.GMComment();
-                gm.id = num;
+                gm.id = iRecord;
                 _db.SetGMComment(gm.id, gm);
             }
 
-            gm.store = num2;
-            gm.promotion = num3;
-            gm.text = str1;
+            gm.store = iStore;
+            gm.promotion = iPromotion;
+            gm.text = strValue;
 
             if (gm.store > 0 && _db.commentCount == 0)
             {
-                _db.commentCount = num - 1;
+                _db.commentCount = iRecord - 1;
             }
 
-            num++;
+            iRecord++;
         }
 
         return row;
