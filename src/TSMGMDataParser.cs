@@ -825,8 +825,8 @@ public class TSMGMDataParser : ITSMDataParser
     }
 
     /// <summary>
-    /// Reads the set rows until the prefix changes, then replaces GMBase with the result. str and
-    /// str2 are not cleared between rows, so a row whose name or language cell is missing reuses
+    /// Reads the set rows until the prefix changes, then replaces GMBase with the result. strName
+    /// and strValue are not cleared between rows, so a row whose name or language cell is missing reuses
     /// the previous row's value.
     /// </summary>
     private int LoadCsvSet(int _lang, string[] _header, string[] _line, int _row)
